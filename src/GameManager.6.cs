@@ -768,7 +768,7 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 	/// <returns></returns>
 	private bool CheckMission()
 	{
-		if (missionNo == -99 || gamemode != Consts.GameMode.STAGE) {
+		if (missionNo == -99 || gamemode != Consts.GameMode.NORMAL) {
 			return false;
 		}
 		if (missionMax <= missionNo) {
@@ -1117,7 +1117,7 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 							}
 							storage.SavePowerUpKit(ptype, rank);
 							isPurchased = true;
-							CheckCharacterUnlock();
+							CheckCharacterUnlock(false);
 							KPI.ShopStatus((Consts.PowerUpType)ptype, rank);
 						}
 					}
@@ -1129,7 +1129,7 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 					UpdatePUKButtons();
 					sequence = Consts.GameSequence.PUKDIALOGOUT;
 				} else {
-					ShowCloseDialog(Utility.LocalizeText("SHOP-SHORTAGE"));
+					ShowCloseDialog(Utility.LocalizeText("SHOP-SHORTAGE"), 0);
 					sequence = Consts.GameSequence.PUKDIALOGWAIT;
 				}
 				break;

@@ -131,7 +131,7 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig
                                     Network.VirtualCurrencyItem vc_item = Network.StringToItem(shop.server).Value;
                                     yield return net.UseOrichalcum(new Network.VirtualCurrencyItem[] { vc_item },
                                         1, delegate(Network.UseOrichalcumResult result) {
-                                            if (result == Network.UseOrichalcumResult.OK)
+                                            if (result == Network.UseOrichalcumResult.SUCCESS)
                                             {
                                                 isPurchased = true;
                                                 storage.SaveHasEquipment(etype);
@@ -220,7 +220,7 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig
                                 Network.VirtualCurrencyItem vc_item = Network.StringToItem(shop.server).Value;
                                 yield return net.UseOrichalcum(new Network.VirtualCurrencyItem[] { vc_item },
                                     tradePrice, delegate(Network.UseOrichalcumResult result) {
-                                        if (result == Network.UseOrichalcumResult.OK)
+                                        if (result == Network.UseOrichalcumResult.SUCCESS)
                                         {
                                             isPurchased = true;
                                             storage.SaveGem(tradeGem, tradeValue);

@@ -153,7 +153,7 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
                     // usesRecharge cleared.
                     yield return net.UseOrichalcum(new Network.VirtualCurrencyItem[] { continue_item }, rechargeCount, delegate(Network.UseOrichalcumResult result) {
                         switch (result) {
-                            case Network.UseOrichalcumResult.Succeeded:
+                            case Network.UseOrichalcumResult.SUCCESS:
                                 KPI.OrichalcumContinue(gamemode, rechargeCount);
                                 KPI.UsedOrichalcum(KPI.UsedOrichalcumType.Continue, "Continue", 
                                     Network.CalcVirtualCurrency(new Network.VirtualCurrencyItem[] { continue_item }, rechargeCount));

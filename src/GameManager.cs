@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Soomla;
 using Soomla.Store;
-using Tapjoy;
 
 public partial class GameManager : MonoBehaviour , IButtonConfig, IEventConfig {
 	

@@ -1,0 +1,41 @@
+using UnityEngine;
+
+/// <summary>
+/// One tile of the scrolling ground; GameManager stacks the tiles downward and wraps them.
+/// </summary>
+public class BackGround : MonoBehaviour {
+
+	public UISprite sprite;
+	/// <summary>
+	/// Height of one tile.
+	/// </summary>
+	public int height = 128;
+
+	public static GameObject Instantiate( GameObject parent )
+	{
+		GameObject ret = (GameObject)GameObject.Instantiate( Resources.Load( "BackGround" ) );
+		ret.transform.parent = parent.transform;
+		ret.transform.localScale = Vector3.one;
+		ret.transform.localPosition = Vector3.zero;
+		return ret;
+	}
+
+	public float positionY
+	{
+		get { return transform.localPosition.y; }
+		set
+		{
+			Vector3 pos = transform.localPosition;
+			pos.y = value;
+			transform.localPosition = pos;
+		}
+	}
+
+	/// <summary>
+	/// e.g. "BG-STONEWALL1".
+	/// </summary>
+	public Consts.BGType type
+	{
+		set { sprite.spriteName = "BG-" + value; }
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Receives a press on a Tap area (its taparea id).
+/// </summary>
+public interface IEventConfig
+{
+	void OnRelease(int taparea);
+}

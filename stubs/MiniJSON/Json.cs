@@ -1,0 +1,51 @@
+// Stand-in for MiniJSON: Deserialize/Serialize handed on to System.Text.Json, with MiniJSON's result types
+// (Dictionary<string, object>, List<object>, string, long, double, bool, null; null for invalid text).
+using System.Collections.Generic;
+using System.Text.Json;
+
+namespace MiniJSON
+{
+	public static class Json
+	{
+		public static object Deserialize(string json)
+		{
+			if (json == null) return null;
+			try {
+				using (JsonDocument doc = JsonDocument.Parse(json)) return ToObject(doc.RootElement);
+			} catch (JsonException) {
+				return null;
+			}
+		}
+
+		public static string Serialize(object obj)
+		{
+			return JsonSerializer.Serialize(obj);
+		}
+
+		private static object ToObject(JsonElement e)
+		{
+			switch (e.ValueKind) {
+			case JsonValueKind.Object:
+				Dictionary<string, object> dict = new Dictionary<string, object>();
+				foreach (JsonProperty p in e.EnumerateObject()) dict[p.Name] = ToObject(p.Value);
+				return dict;
+			case JsonValueKind.Array:
+				List<object> list = new List<object>();
+				foreach (JsonElement v in e.EnumerateArray()) list.Add(ToObject(v));
+				return list;
+			case JsonValueKind.String:
+				return e.GetString();
+			case JsonValueKind.Number:
+				long l;
+				if (e.TryGetInt64(out l)) return l;
+				return e.GetDouble();
+			case JsonValueKind.True:
+				return true;
+			case JsonValueKind.False:
+				return false;
+			default:
+				return null;
+			}
+		}
+	}
+}
