@@ -80,10 +80,13 @@ public class GameHost
 	public GameHost(bool withServer = true)
 	{
 		Engine.Reset();
-		if (withServer) {
-			server = new GameServer.Server(Path.Combine(Application.persistentDataPath, "server.json"));
-			server.Start();
-			Environment.SetEnvironmentVariable("GAME_HOSTS", server.HostsSetting);
+		// Without a server the hosts point at a loopback port where nothing answers.
+		server = new GameServer.Server(withServer ? Path.Combine(Application.persistentDataPath, "server.json") : null);
+		server.Start();
+		Environment.SetEnvironmentVariable("GAME_HOSTS", server.HostsSetting);
+		if (!withServer) {
+			server.Stop();
+			server = null;
 		}
 		foreach (string name in PREFABS) {
 			GameObject prefab = new GameObject(name);

@@ -1,0 +1,116 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// The start program's scene for one test: its own save folder (with any save data given), the game
+/// server stand-in, and the game brought to its title screen.
+/// </summary>
+public sealed class Play : IDisposable
+{
+	/// <summary>
+	/// A player past every first-time tutorial who has cleared the first missions.
+	/// </summary>
+	public static readonly object[] VETERAN = {
+		"SHOW_FIRST", 2, "SHOW_SHOP", 2, "ITEM_TUTORIAL_SHOP", 2, "SHOW_ENDLESS", 3, "SHOW_MODECHANGE", 2,
+		"SHOW_CHARACHANGE", 2, "ITEM_TUTORIAL", 2, "MISSION_SIZE", 4, "CLEAR_STAGE", 4, "SCORE_N_0", "100",
+		"SCORE_N_1", "100", "SCORE_N_2", "100", "SCORE_N_3", "100",
+	};
+
+	public readonly string dir;
+	public readonly StringWriter log = new StringWriter();
+	public GameHost host;
+
+	public Play(params object[] save) : this(null, true, save)
+	{
+	}
+
+	public Play(string folder, bool server, params object[] save)
+	{
+		dir = folder ?? Path.Combine(Path.GetTempPath(), "mining-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		Environment.SetEnvironmentVariable("GAME_SAVE_DIR", dir);
+		Environment.SetEnvironmentVariable("GAME_RANDOM_SEED", "7");
+		Debug.output = log;
+		Engine.Reset();
+		for (int i = 0; i < save.Length; i += 2) {
+			if (save[i + 1] is int) {
+				PlayerPrefs.SetInt((string)save[i], (int)save[i + 1]);
+			} else {
+				PlayerPrefs.SetString((string)save[i], (string)save[i + 1]);
+			}
+		}
+		PlayerPrefs.Save();
+		host = new GameHost(server);
+		if (server) {
+			host.WaitFor(() => host.game != null && host.Sequence == Consts.GameSequence.TITLE, 60f);
+			host.Wait(1f);
+		}
+	}
+
+	/// <summary>
+	/// Quits and starts the game again on the same save folder, as a second launch.
+	/// </summary>
+	public void Restart()
+	{
+		host.Stop();
+		host = new GameHost(true);
+		host.WaitFor(() => host.game != null && host.Sequence == Consts.GameSequence.TITLE, 60f);
+		host.Wait(1f);
+	}
+
+	/// <summary>
+	/// From the title through the stage map and stage info into the stage with that index.
+	/// </summary>
+	public void StartStage(int stage)
+	{
+		Press(Consts.ButtonCategory.TITLE, 0);
+		Until(Consts.GameSequence.STAGEWAIT);
+		host.Click("BUTTON-P:StageSelect.buttonView", stage);
+		Until(Consts.GameSequence.STAGEINFOWAIT);
+		Press(Consts.ButtonCategory.MISSION_INFORMATION, 0);
+		Until(Consts.GameSequence.WAIT);
+	}
+
+	/// <summary>
+	/// Taps left and right in turn while the run takes taps.
+	/// </summary>
+	public void Mine(int taps)
+	{
+		for (int i = 0; i < taps && (Sequence == Consts.GameSequence.WAIT || Sequence == Consts.GameSequence.PROCESS || Sequence == Consts.GameSequence.GAMESTOP); i++) {
+			host.Tap(i % 2);
+			host.Wait(0.4f);
+		}
+	}
+
+	public Consts.GameSequence Sequence { get { return host.Sequence; } }
+
+	/// <summary>
+	/// A GameManager field the screen shows through its views.
+	/// </summary>
+	public T Get<T>(string field)
+	{
+		return (T)typeof(GameManager).GetField(field, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(host.game);
+	}
+
+	public bool Until(Consts.GameSequence sequence, float seconds = 30f)
+	{
+		return host.WaitFor(() => host.Sequence == sequence, seconds);
+	}
+
+	public void Press(Consts.ButtonCategory category, int slot)
+	{
+		host.Press(category, slot);
+		host.Wait(0.5f);
+	}
+
+	public void Dispose()
+	{
+		host.Stop();
+		Engine.Reset();
+		Directory.Delete(dir, true);
+	}
+}
