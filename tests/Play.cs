@@ -107,6 +107,25 @@ public sealed class Play : IDisposable
 		host.Wait(0.5f);
 	}
 
+	/// <summary>
+	/// A finger on that object, then half a second of play.
+	/// </summary>
+	public void Touch(Component part)
+	{
+		UICamera.Press(part.gameObject);
+		host.Wait(0.5f);
+	}
+
+	/// <summary>
+	/// The button a view built for itself under that part.
+	/// </summary>
+	public void TouchButton(Component owner)
+	{
+		Touch(owner.GetComponentInChildren<Button>());
+	}
+
+	public string Dialog { get { return host.game.messageDialog.IsVisible() ? host.game.messageDialog.message.text : null; } }
+
 	public void Dispose()
 	{
 		host.Stop();
