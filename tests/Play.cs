@@ -76,11 +76,11 @@ public sealed class Play : IDisposable
 	}
 
 	/// <summary>
-	/// Taps left and right in turn while the run takes taps.
+	/// Taps right and left in turn while the run takes taps, until that many rocks are broken.
 	/// </summary>
-	public void Mine(int taps)
+	public void Mine(int breaks)
 	{
-		for (int i = 0; i < taps && (Sequence == Consts.GameSequence.WAIT || Sequence == Consts.GameSequence.PROCESS || Sequence == Consts.GameSequence.GAMESTOP); i++) {
+		for (int i = 0; i < 200 && Get<int>("breakCounter") < breaks && (Sequence == Consts.GameSequence.WAIT || Sequence == Consts.GameSequence.PROCESS || Sequence == Consts.GameSequence.GAMESTOP); i++) {
 			host.Tap(i % 2);
 			host.Wait(0.4f);
 		}
