@@ -88,9 +88,10 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 	}
 
 	/// <summary>
-	/// PROCESS: one mining step in the tapped column. A rock breaks when the power is above its hardness
-	/// (an unbreakable one only in a burst or bonus time); what it held is counted, the field moves on,
-	/// and the step ends in a death, a cleared mission, the tutorial's next page or the next tap.
+	/// PROCESS: one mining step in the tapped column. A rock breaks when the power is above its hardness,
+	/// else the tap wears the hardness down (an unbreakable one breaks only in a burst or bonus time);
+	/// what it held is counted, the field moves on, and the step ends in a death, a cleared mission, the
+	/// tutorial's next page or the next tap.
 	/// </summary>
 	private IEnumerator GameProcess()
 	{
@@ -102,7 +103,12 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 		Rock rock = rocks[tap, mineY];
 		Consts.RockType type = rock.type;
 		bool isEmpty = rock.category == Consts.RockCategory.MINED || rock.category == Consts.RockCategory.EMPTY;
-		bool canBreaking = isEmpty || ((type == Consts.RockType.UNBREAK) ? (usesSpecialRock || usesBonusTime) : GetPower(true) > rock.hardlv);
+		int power = GetPower(true);
+		bool canBreaking = isEmpty || ((type == Consts.RockType.UNBREAK) ? (usesSpecialRock || usesBonusTime) : power > rock.hardlv);
+		if (!canBreaking && type != Consts.RockType.UNBREAK) {
+			// a hard rock gives way to the taps: each takes the power off its hardness
+			rock.hardlv -= power;
+		}
 		if (!isStarted) {
 			isStarted = true;
 			canUseBattery = !showsTutorial;

@@ -80,7 +80,12 @@ public sealed class Play : IDisposable
 	/// </summary>
 	public void Mine(int breaks)
 	{
-		for (int i = 0; i < 200 && Get<int>("breakCounter") < breaks && (Sequence == Consts.GameSequence.WAIT || Sequence == Consts.GameSequence.PROCESS || Sequence == Consts.GameSequence.GAMESTOP); i++) {
+		Mine(() => Get<int>("breakCounter") >= breaks);
+	}
+
+	public void Mine(Func<bool> done)
+	{
+		for (int i = 0; i < 200 && !done() && (Sequence == Consts.GameSequence.WAIT || Sequence == Consts.GameSequence.PROCESS || Sequence == Consts.GameSequence.GAMESTOP); i++) {
 			host.Tap(i % 2);
 			host.Wait(0.4f);
 		}
