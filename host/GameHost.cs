@@ -291,6 +291,12 @@ public class GameHost
 		foreach (Consts.ViewCategory view in HIDDEN) {
 			View(view).gameObject.SetActive(false);
 		}
+		foreach (QuavolixDialog dialog in game.GetComponentsInChildren<QuavolixDialog>(true)) {
+			dialog.dialog.SetActive(false);
+			dialog.fade.SetActive(false);
+		}
+		game.versionupbonusDialog.dialog.SetActive(false);
+		game.versionupbonusDialog.fade.SetActive(false);
 	}
 
 	Transform View(Consts.ViewCategory category)

@@ -46,9 +46,19 @@ public sealed class Play : IDisposable
 		PlayerPrefs.Save();
 		host = new GameHost(server);
 		if (server) {
-			host.WaitFor(() => host.game != null && host.Sequence == Consts.GameSequence.TITLE, 60f);
-			host.Wait(1f);
+			ToTitle();
 		}
+	}
+
+	/// <summary>
+	/// The start-up runs to the title, where the player closes the server's news.
+	/// </summary>
+	void ToTitle()
+	{
+		host.WaitFor(() => host.game != null && host.Sequence == Consts.GameSequence.TITLE, 60f);
+		host.Wait(1f);
+		host.Click("InfoWebView.tapClose");
+		host.Wait(0.5f);
 	}
 
 	/// <summary>
@@ -58,8 +68,7 @@ public sealed class Play : IDisposable
 	{
 		host.Stop();
 		host = new GameHost(true);
-		host.WaitFor(() => host.game != null && host.Sequence == Consts.GameSequence.TITLE, 60f);
-		host.Wait(1f);
+		ToTitle();
 	}
 
 	/// <summary>

@@ -34,7 +34,6 @@ public class StartTests
 	{
 		using (Play p = new Play(Play.VETERAN)) {
 			p.host.Back();
-			p.host.Back();
 			MessageDialog dialog = p.host.game.messageDialog;
 			Assert.True(p.host.WaitFor(() => dialog.IsVisible() && dialog.message.text == Utility.LocalizeText("DIALOG-EXIT-TEXT"), 5f));
 			Assert.True(p.host.Click("MessageDialog.tapYes"));
