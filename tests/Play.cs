@@ -64,10 +64,13 @@ public sealed class Play : IDisposable
 	/// <summary>
 	/// Quits and starts the game again on the same save folder, as a second launch.
 	/// </summary>
-	public void Restart()
+	public void Restart(Action<GameServer.Server> setup = null)
 	{
 		host.Stop();
 		host = new GameHost(true);
+		if (setup != null) {
+			setup(host.server);
+		}
 		ToTitle();
 	}
 
@@ -97,6 +100,19 @@ public sealed class Play : IDisposable
 		for (int i = 0; i < 200 && !done() && (Sequence == Consts.GameSequence.WAIT || Sequence == Consts.GameSequence.PROCESS || Sequence == Consts.GameSequence.GAMESTOP); i++) {
 			host.Tap(i % 2);
 			host.Wait(0.4f);
+		}
+	}
+
+	/// <summary>
+	/// Does what the tutorial on screen asks: taps the area it points at, or anywhere.
+	/// </summary>
+	public void FollowTutorial(Func<bool> done)
+	{
+		Tutorial tutorial = host.game.tutorial;
+		for (int i = 0; i < 60 && !done(); i++) {
+			int area = tutorial.CanTouchArea();
+			host.Tap(!tutorial.IsCheck() ? 1000 : area < 0 ? 0 : area);
+			host.Wait(0.5f);
 		}
 	}
 

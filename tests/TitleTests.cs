@@ -1,0 +1,64 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using Consts;
+
+public class TitleTests
+{
+	[Fact]
+	public void TheFirstTutorialLeadsIntoTheFirstMissionAndItsOwnTutorial()
+	{
+		using (Play p = new Play()) {
+			Assert.True(p.Get<bool>("showTitleTutorial") || p.host.WaitFor(() => p.Get<bool>("showTitleTutorial"), 2f));
+			p.FollowTutorial(() => p.Sequence == GameSequence.TUTORIALWAIT);
+			Assert.Equal(0, p.Get<int>("missionNo"));
+			Assert.Equal(2, PlayerPrefs.GetInt("SHOW_FIRST"));
+			p.FollowTutorial(() => p.Sequence == GameSequence.WAIT);
+			Assert.Equal(GameSequence.WAIT, p.Sequence);
+			Assert.True(p.Get<int>("mineCounter") > 0);
+			Assert.False(p.Get<bool>("showsTutorial"));
+		}
+	}
+
+	[Fact]
+	public void OptionsPageThroughAndClose()
+	{
+		using (Play p = new Play(Play.VETERAN)) {
+			p.Press(ButtonCategory.TITLE, 3);
+			Assert.True(p.Until(GameSequence.OPTIONWAIT));
+			Options options = p.host.game.manageOptions;
+			Assert.True(options.IsFirstPage());
+			p.Press(ButtonCategory.OPTION_PAGE, 2);
+			Assert.False(options.IsFirstPage());
+			p.Press(ButtonCategory.OPTION_PAGE, 0);
+			Assert.True(p.Until(GameSequence.TITLE));
+		}
+	}
+
+	[Fact]
+	public void TheServerSendsNewsAVersionUpBonusAndMaintenance()
+	{
+		using (Play p = new Play(Play.VETERAN.Concat(new object[] { "APP_VERSION", "0.9" }).ToArray())) {
+			Assert.Contains("/news?lang=English", p.host.game.infoWebview.address.text);
+			Assert.True(p.host.game.versionupbonusDialog.IsShow());
+			p.host.Click("BUTTON-P:VersionUpBonus.buttonView");
+			p.host.Wait(0.5f);
+			Assert.Equal(Define.VERSION_UPGRADE_BONUS_N, PlayerPrefs.GetInt("GEM_RUBY"));
+			Assert.Equal("1.0.0", PlayerPrefs.GetString("APP_VERSION"));
+			p.Restart(server => server.Maintenance = true);
+			Assert.Equal(Utility.LocalizeText("DIALOG-MAINTENANCE"), p.Dialog);
+			p.host.Click("MessageDialog.tapOK");
+			Assert.True(Application.quitRequested);
+		}
+	}
+
+	[Fact]
+	public void TheLeaderboardSignsInAndShowsTheBoard()
+	{
+		using (Play p = new Play(Play.VETERAN)) {
+			p.Press(ButtonCategory.TITLE, 4);
+			Assert.True(p.Until(GameSequence.TITLE));
+			Assert.Contains("Social: leaderboards of LocalPlayer", p.log.ToString());
+		}
+	}
+}
