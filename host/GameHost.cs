@@ -341,8 +341,31 @@ public class GameHost
 	public bool Tap(int area)
 	{
 		foreach (Tap tap in typeof(GameManager).GetFields().Where(f => f.FieldType == typeof(Tap)).Select(f => (Tap)f.GetValue(game))) {
-			if (tap.taparea == area && UICamera.Press(tap.gameObject)) {
-				Engine.RunFrame();
+			if (tap.taparea == area && Touch(tap.gameObject)) {
+				return true;
+			}
+		}
+		return false;
+	}
+
+	/// <summary>
+	/// The touch reaches the object unless something lies over it: an open popup takes every touch
+	/// outside itself, and a tutorial page that waits for a tap anywhere covers the screen.
+	/// </summary>
+	bool Touch(GameObject go)
+	{
+		List<MonoBehaviour> popups = (List<MonoBehaviour>)typeof(GameManager).GetField("popupDialogStack", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game);
+		bool covered = popups.Count > 0 ? !Inside(go.transform, popups[popups.Count - 1].transform)
+			: game.tutorial.collider.activeInHierarchy && View(Consts.ViewCategory.TUTORIAL).gameObject.activeSelf && go != game.tapTutorial.gameObject;
+		bool pressed = !covered && UICamera.Press(go);
+		Engine.RunFrame();
+		return pressed;
+	}
+
+	static bool Inside(Transform t, Transform root)
+	{
+		for (; t != null; t = t.parent) {
+			if (t == root) {
 				return true;
 			}
 		}
@@ -355,9 +378,7 @@ public class GameHost
 	public bool Press(Consts.ButtonCategory category, int slot)
 	{
 		Button[][] buttons = (Button[][])typeof(GameManager).GetField("buttons", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game);
-		bool pressed = slot < buttons[(int)category].Length && UICamera.Press(buttons[(int)category][slot].gameObject);
-		Engine.RunFrame();
-		return pressed;
+		return slot < buttons[(int)category].Length && Touch(buttons[(int)category][slot].gameObject);
 	}
 
 	/// <summary>
@@ -366,9 +387,7 @@ public class GameHost
 	public bool Click(string name, int n = 0)
 	{
 		GameObject go = All<Transform>().Select(t => t.gameObject).Where(o => o.name == name && o.activeInHierarchy).Skip(n).FirstOrDefault();
-		bool pressed = go != null && UICamera.Press(go);
-		Engine.RunFrame();
-		return pressed;
+		return go != null && Touch(go);
 	}
 
 	public void Back()

@@ -25,8 +25,7 @@ public class EndlessTests
 			int bonus = p.Get<int>("endlessbonus");
 			Assert.True(bonus > 0 && p.host.game.endlessbonusDialog.IsShow());
 			int rubies = PlayerPrefs.GetInt("GEM_RUBY");
-			p.host.Back();
-			p.host.Back();
+			p.CloseDialogs();
 			Assert.Equal(rubies + bonus, PlayerPrefs.GetInt("GEM_RUBY"));
 			p.Press(ButtonCategory.RESULT, 0);
 			Assert.True(p.Until(GameSequence.TITLE));

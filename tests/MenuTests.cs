@@ -27,6 +27,7 @@ public class MenuTests
 			p.host.Wait(1f);
 			Assert.Equal(1, PlayerPrefs.GetInt("GATE_1"));
 			Assert.Equal(Utility.LocalizeText("NEXT-MISSION"), p.Dialog);
+			p.CloseDialogs();
 			p.Press(ButtonCategory.PAGE, 1);
 			Assert.Equal(1, PlayerPrefs.GetInt("LAST_PAGE"));
 		}

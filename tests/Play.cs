@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -152,6 +153,17 @@ public sealed class Play : IDisposable
 	public void TouchButton(Component owner)
 	{
 		Touch(owner.GetComponentInChildren<Button>());
+	}
+
+	/// <summary>
+	/// The back key closes the open popups, the top one first.
+	/// </summary>
+	public void CloseDialogs()
+	{
+		for (int i = 0; i < 5 && Get<System.Collections.Generic.List<MonoBehaviour>>("popupDialogStack").Count > 0; i++) {
+			host.Back();
+			host.Wait(0.5f);
+		}
 	}
 
 	public string Dialog { get { return host.game.messageDialog.IsVisible() ? host.game.messageDialog.message.text : null; } }

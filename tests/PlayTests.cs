@@ -44,6 +44,8 @@ public class PlayTests
 			RunOutOfBattery(p);
 			Assert.Equal(GameSequence.RECHARGEWAIT, p.Sequence);
 			Assert.Equal(Utility.LocalizeText("CONTINUE-ORICHALCUM-TRIAL"), p.Get<PopupManager[]>("managePopups")[(int)PopupCategory.RECHARGE].explain.text);
+			Assert.Equal(Utility.LocalizeText("FIRSTGAMEOVER-TEXT-1"), p.Dialog);
+			p.CloseDialogs();
 			p.Press(ButtonCategory.CONTINUE, 2);
 			Assert.True(p.Until(GameSequence.GAMERESULTWAIT));
 			Assert.True(p.host.game.gameViews[(int)ViewCategory.RESULT].activeSelf);

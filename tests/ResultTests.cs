@@ -29,6 +29,9 @@ public class ResultTests
 			Assert.Contains("SocialConnector: would share to Twitter: " + string.Format(Utility.LocalizeText("SHARE-TEXT"), score), p.log.ToString());
 			Assert.Equal(1, PlayerPrefs.GetInt("CHECK_SHARE"));
 			Assert.True(System.IO.File.Exists(ScreenCapture.path));
+			// the share unlocks the sharing character, whose dialog comes up
+			Assert.NotEqual(0, PlayerPrefs.GetInt("CHARA_3"));
+			p.CloseDialogs();
 			p.Press(ButtonCategory.RESULT, 6);
 			p.Until(GameSequence.GAMERESULTWAIT);
 			Assert.Contains("FB: would share", p.log.ToString());

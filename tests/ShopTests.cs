@@ -14,8 +14,7 @@ public class ShopTests
 	[Fact]
 	public void ThePurchasePopupListsThePacksAndABuyEndsUnpaid()
 	{
-		using (Play p = new Play()) {
-			p.Restart();
+		using (Play p = new Play(Play.VETERAN)) {
 			p.Press(ButtonCategory.PURCHASE, 0);
 			Assert.True(p.Until(GameSequence.PURCHASEWAIT));
 			Cell[] packs = p.Get<Cell[][]>("cellLists")[2];
