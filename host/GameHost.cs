@@ -390,6 +390,17 @@ public class GameHost
 		return go != null && Touch(go);
 	}
 
+	/// <summary>
+	/// The stick pushed one way and let go.
+	/// </summary>
+	public void Stick(string axis, float value)
+	{
+		Input.SetAxisRaw(axis, value);
+		Engine.RunFrame();
+		Input.SetAxisRaw(axis, 0f);
+		Engine.RunFrame();
+	}
+
 	public void Back()
 	{
 		Input.PressKey(KeyCode.Escape);

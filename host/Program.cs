@@ -5,7 +5,7 @@ using UnityEngine;
 
 public static class Program
 {
-	const string COMMANDS = "commands: tap <left|right|burst|pause|tutorial|stage|play|select|skip|area number> | press <button category> <slot> | click <object name> [n] | back | wait <seconds> | show | quit";
+	const string COMMANDS = "commands: tap <left|right|burst|pause|tutorial|stage|play|select|skip|area number> | press <button category> <slot> | click <object name> [n] | stick <left|right|down> | back | wait <seconds> | show | quit";
 
 	public static int Main(string[] args)
 	{
@@ -66,6 +66,13 @@ public static class Program
 				return false;
 			}
 			acted = host.Click(word[1], word.Length > 2 && int.TryParse(word[2], out slot) ? slot : 0);
+			break;
+		case "stick":
+			if (word.Length < 2 || (word[1] != "left" && word[1] != "right" && word[1] != "down")) {
+				return false;
+			}
+			host.Stick(word[1] == "down" ? "Vertical" : "Horizontal", word[1] == "right" ? 1f : -1f);
+			acted = true;
 			break;
 		case "back":
 			host.Back();

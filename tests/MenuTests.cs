@@ -34,7 +34,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void AOneTimeItemIsFreeOnceThenPaidFromTheServerBalance()
+	public void StageInfoHelpsTakesTheRecordingSwitchAndOneTimeItemsFreeOnceThenPaid()
 	{
 		using (Play p = new Play(With("ONETIME_USED_HUKUTSU", 1))) {
 			p.host.server[PlayerPrefs.GetString("ACCESS_CODE")] = 7;
@@ -44,6 +44,11 @@ public class MenuTests
 			p.Until(GameSequence.STAGEWAIT);
 			p.host.Click("BUTTON-P:StageSelect.buttonView", 2);
 			Assert.True(p.Until(GameSequence.STAGEINFOWAIT));
+			p.Press(ButtonCategory.MISSION_INFORMATION, 2);
+			Assert.True(p.Get<PopupManager[]>("managePopups")[(int)PopupCategory.STAGEINFO].help.IsShow());
+			p.CloseDialogs();
+			p.Touch(p.host.game.toggleEveryPlay);
+			Assert.Equal(1, PlayerPrefs.GetInt("EVERYPLAY"));
 			OTItemData[] items = p.Get<OTItemData[]>("onetimeItemDatas");
 			p.Touch(items[0].toggle);
 			p.Touch(items[1].toggle);
@@ -62,6 +67,9 @@ public class MenuTests
 		using (Play p = new Play(With("GEM_RUBY", 15))) {
 			p.Press(ButtonCategory.TITLE, 1);
 			Assert.True(p.Until(GameSequence.SHOPWAIT));
+			p.Press(ButtonCategory.SHOP, 1);
+			Assert.True(p.Until(GameSequence.SHOPWAIT));
+			Assert.True(p.Get<bool>("showsStatusMode"));
 			p.Press(ButtonCategory.SHOP_TAB, 0);
 			p.Press(ButtonCategory.SHOP_STATUS_POWER, 1);
 			Assert.Equal(GameSequence.SHOPWAIT, p.Sequence);

@@ -57,7 +57,7 @@ public class RuleTests
 	}
 
 	[Fact]
-	public void AReverseRockSwapsTheSidesOfTheTaps()
+	public void AReverseRockSwapsTheSidesOfTheTapsAndTheStick()
 	{
 		using (Play p = new Play(Play.VETERAN)) {
 			p.StartStage(0);
@@ -65,7 +65,7 @@ public class RuleTests
 			p.host.Tap(0);
 			p.host.Wait(0.5f);
 			Assert.True(p.Get<bool>("switchesReverse"));
-			p.host.Tap(0);
+			p.host.Stick("Horizontal", 1f);
 			p.host.Wait(0.5f);
 			Assert.Equal(1, p.Get<int>("mineTapAreaOld"));
 		}
