@@ -61,4 +61,31 @@ public class TitleTests
 			Assert.Contains("Social: leaderboards of LocalPlayer", p.log.ToString());
 		}
 	}
+
+	[Fact]
+	public void EachFeatureHasItsTutorialWhenItFirstOpens()
+	{
+		using (Play p = new Play(Play.VETERAN.Concat(new object[] { "SHOW_SHOP", 0, "ITEM_TUTORIAL_SHOP", 0, "SHOW_CHARACHANGE", 0, "SHOW_ENDLESS", 0, "ITEM_TUTORIAL", 99 }).ToArray())) {
+			p.Press(ButtonCategory.TITLE, 1);
+			p.FollowTutorial(() => PlayerPrefs.GetInt("SHOW_SHOP") == 2);
+			p.Press(ButtonCategory.SHOP, 0);
+			Assert.True(p.Until(GameSequence.TITLE));
+			p.Press(ButtonCategory.TITLE, 2);
+			p.FollowTutorial(() => PlayerPrefs.GetInt("SHOW_CHARACHANGE") == 2);
+			p.host.Back();
+			Assert.True(p.Until(GameSequence.TITLE));
+			// the one-time items' tutorial comes on the stage info of the mission they open on
+			p.Press(ButtonCategory.TITLE, 0);
+			p.Until(GameSequence.STAGEWAIT);
+			p.host.Click("BUTTON-P:StageSelect.buttonView", Define.UNLOCK_LV[32]);
+			p.FollowTutorial(() => PlayerPrefs.GetInt("ITEM_TUTORIAL") == 2);
+			p.Press(ButtonCategory.MISSION_INFORMATION, 1);
+			p.Until(GameSequence.STAGEWAIT);
+			p.Press(ButtonCategory.MISSION_SELECT, 0);
+			Assert.True(p.Until(GameSequence.TITLE));
+			p.Press(ButtonCategory.TITLE_MODECHANGE, 0);
+			p.FollowTutorial(() => PlayerPrefs.GetInt("SHOW_ENDLESS") == 2);
+			Assert.Equal(new[] { 2, 2, 2, 2 }, new[] { "SHOW_SHOP", "SHOW_CHARACHANGE", "ITEM_TUTORIAL", "SHOW_ENDLESS" }.Select(k => PlayerPrefs.GetInt(k)));
+		}
+	}
 }
