@@ -60,4 +60,25 @@ public class EndlessTests
 			Assert.True(p.Until(GameSequence.TITLE));
 		}
 	}
+
+	[Fact]
+	public void GemsOfAnEndlessRunLeftInTheBackgroundSurviveTheAppBeingKilled()
+	{
+		using (Play p = new Play(Play.VETERAN)) {
+			p.Press(ButtonCategory.TITLE_MODECHANGE, 0);
+			p.Until(GameSequence.TITLE);
+			p.Press(ButtonCategory.TITLE, 0);
+			p.Until(GameSequence.STAGEINFOWAIT);
+			p.Press(ButtonCategory.MISSION_INFORMATION, 0);
+			p.Until(GameSequence.WAIT);
+			p.Mine(() => p.Get<int>("countRUBY") > 0);
+			int rubies = p.Get<int>("countRUBY");
+			Engine.Pause(true);
+			p.host.Wait(0.5f);
+			Assert.Equal(GameSequence.PAUSEMENU, p.Sequence);
+			p.Restart();
+			Assert.Equal(rubies, PlayerPrefs.GetInt("GEM_RUBY"));
+			Assert.False(PlayerPrefs.HasKey("GEMTEMP_RUBY"));
+		}
+	}
 }
