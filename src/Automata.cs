@@ -21,10 +21,7 @@ public class Automata : MonoBehaviour {
 
 	public static GameObject Instantiate( GameObject parent )
 	{
-		GameObject ret = (GameObject)GameObject.Instantiate( Resources.Load( "Automata" ) );
-		ret.transform.parent = parent.transform;
-		ret.transform.localScale = Vector3.one;
-		ret.transform.localPosition = Vector3.zero;
+		GameObject ret = Utility.InstantiateUnder( "Automata", parent );
 		Automata script = ret.GetComponent<Automata>();
 		script.sprite.atlas = script.atlas;
 		return ret;

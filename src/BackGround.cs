@@ -13,10 +13,7 @@ public class BackGround : MonoBehaviour {
 
 	public static GameObject Instantiate( GameObject parent )
 	{
-		GameObject ret = (GameObject)GameObject.Instantiate( Resources.Load( "BackGround" ) );
-		ret.transform.parent = parent.transform;
-		ret.transform.localScale = Vector3.one;
-		ret.transform.localPosition = Vector3.zero;
+		GameObject ret = Utility.InstantiateUnder( "BackGround", parent );
 		return ret;
 	}
 

@@ -10,10 +10,7 @@ public class BreakEffect : MonoBehaviour {
 
 	public static GameObject Instantiate( GameObject parent, bool isConfetti )
 	{
-		GameObject ret = (GameObject)GameObject.Instantiate( Resources.Load( "BreakEffect" ) );
-		ret.transform.parent = parent.transform;
-		ret.transform.localScale = Vector3.one;
-		ret.transform.localPosition = Vector3.zero;
+		GameObject ret = Utility.InstantiateUnder( "BreakEffect", parent );
 		ret.GetComponent<BreakEffect>().sprite.spriteName = isConfetti ? "EFFECT-CONFETTI" : "EFFECT-BREAK";
 		return ret;
 	}

@@ -15,9 +15,7 @@ public class BurstCharge : MonoBehaviour {
 
 	public static GameObject Instantiate( GameObject parent, Vector3 start, Vector3 target, int depth )
 	{
-		GameObject ret = (GameObject)GameObject.Instantiate( Resources.Load( "BurstCharge" ) );
-		ret.transform.parent = parent.transform;
-		ret.transform.localScale = Vector3.one;
+		GameObject ret = Utility.InstantiateUnder( "BurstCharge", parent );
 		ret.transform.localPosition = start;
 		BurstCharge script = ret.GetComponent<BurstCharge>();
 		script.start = start;

@@ -24,12 +24,9 @@ public class Cell : MonoBehaviour, IButtonConfig {
 	/// </summary>
 	public static GameObject Instantiate( GameObject parent, Shop shop )
 	{
-		GameObject ret = (GameObject)GameObject.Instantiate( Resources.Load( "Cell" ) );
+		GameObject ret = Utility.InstantiateUnder( "Cell", parent );
 		Cell script = ret.GetComponent<Cell>();
 		script.shopdata = shop;
-		ret.transform.parent = parent.transform;
-		ret.transform.localScale = Vector3.one;
-		ret.transform.localPosition = Vector3.zero;
 		ret.name = "CELL[" + shop.id + "]";
 		Button.Instantiate( script, ret, script.nameLabel.depth );
 		script.SetUnlock( false );

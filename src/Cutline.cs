@@ -11,10 +11,7 @@ public class Cutline : MonoBehaviour {
 
 	public static GameObject Instantiate( GameObject parent, Consts.CutlineType type )
 	{
-		GameObject ret = (GameObject)GameObject.Instantiate( Resources.Load( "Cutline" ) );
-		ret.transform.parent = parent.transform;
-		ret.transform.localScale = Vector3.one;
-		ret.transform.localPosition = Vector3.zero;
+		GameObject ret = Utility.InstantiateUnder( "Cutline", parent );
 		ret.GetComponent<Cutline>().line.spriteName = "CUTLINE-" + type;
 		return ret;
 	}

@@ -31,10 +31,7 @@ public class Rock : MonoBehaviour {
 
 	public static GameObject Instantiate( GameObject parent, int depth )
 	{
-		GameObject ret = (GameObject)GameObject.Instantiate( Resources.Load( "Rock" ) );
-		ret.transform.parent = parent.transform;
-		ret.transform.localScale = Vector3.one;
-		ret.transform.localPosition = Vector3.zero;
+		GameObject ret = Utility.InstantiateUnder( "Rock", parent );
 		ret.GetComponent<Rock>().sprite.depth = depth;
 		return ret;
 	}

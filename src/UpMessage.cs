@@ -23,10 +23,7 @@ public class UpMessage : MonoBehaviour {
 
 	public static GameObject Instantiate( GameObject parent, int depth, bool hasSign )
 	{
-		GameObject ret = (GameObject)GameObject.Instantiate( Resources.Load( "UpMessage" ) );
-		ret.transform.parent = parent.transform;
-		ret.transform.localScale = Vector3.one;
-		ret.transform.localPosition = Vector3.zero;
+		GameObject ret = Utility.InstantiateUnder( "UpMessage", parent );
 		UpMessage script = ret.GetComponent<UpMessage>();
 		script.depth = depth;
 		script.hasSign = hasSign;

@@ -13,6 +13,18 @@ public static class Utility
 	}
 
 	/// <summary>
+	/// Loads the prefab of that name and places it under parent, as the views' Instantiate methods do.
+	/// </summary>
+	public static GameObject InstantiateUnder(string prefab, GameObject parent)
+	{
+		GameObject ret = (GameObject)GameObject.Instantiate(Resources.Load(prefab));
+		ret.transform.parent = parent.transform;
+		ret.transform.localScale = Vector3.one;
+		ret.transform.localPosition = Vector3.zero;
+		return ret;
+	}
+
+	/// <summary>
 	/// 0 to n-1.
 	/// </summary>
 	public static int Random0ToN(int n)

@@ -7,10 +7,7 @@ public class Wall : MonoBehaviour {
 
 	public static GameObject Instantiate( GameObject parent )
 	{
-		GameObject ret = (GameObject)GameObject.Instantiate( Resources.Load( "Wall" ) );
-		ret.transform.parent = parent.transform;
-		ret.transform.localScale = Vector3.one;
-		ret.transform.localPosition = Vector3.zero;
+		GameObject ret = Utility.InstantiateUnder( "Wall", parent );
 		return ret;
 	}
 
