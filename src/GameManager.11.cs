@@ -25,18 +25,13 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 			}
 		}
 		storage.MasterSave();
-		ResetViewPosition(Consts.ViewCategory.ROCK);
-		ResetViewPosition(Consts.ViewCategory.GROUND);
-		ResetViewPosition(Consts.ViewCategory.SKY);
+		// GameInit has put the field's views back since the last run; the field is refilled for this mission
 		RefreshRock();
 		BatteryInit();
 		DepthInit();
 		ViewObject(Consts.ViewCategory.TITLE).SetActive(false);
 		ViewObject(Consts.ViewCategory.TOUCH).SetActive(false);
-		ViewObject(Consts.ViewCategory.FIXED_INFO_TOP).SetActive(true);
-		ViewObject(Consts.ViewCategory.FIXED_INFO_BOTTOM).SetActive(true);
-		StartCoroutine(manageAnim.info.IN());
-		StartCoroutine(manageAnim.info2.IN());
+		ShowGameInfo();
 		manageSound.PlayGame(gamemode, 0f);
 		if (storage.LoadEverPlay() && everyplayRecorder.RecordAvailable) {
 			everyplayRecorder.StartRecording();
@@ -47,6 +42,17 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 		}
 		yield return new WaitForSeconds(0.5f);
 		sequence = showsTutorial ? Consts.GameSequence.TUTORIALWAIT : Consts.GameSequence.WAIT;
+	}
+
+	/// <summary>
+	/// The play's information bars at the top and bottom come in.
+	/// </summary>
+	private void ShowGameInfo()
+	{
+		ViewObject(Consts.ViewCategory.FIXED_INFO_TOP).SetActive(true);
+		ViewObject(Consts.ViewCategory.FIXED_INFO_BOTTOM).SetActive(true);
+		StartCoroutine(manageAnim.info.IN());
+		StartCoroutine(manageAnim.info2.IN());
 	}
 
 	/// <summary>
@@ -321,10 +327,7 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 		}
 		ViewObject(Consts.ViewCategory.RESULT).SetActive(false);
 		ViewObject(Consts.ViewCategory.MESSAGE).SetActive(false);
-		ViewObject(Consts.ViewCategory.FIXED_INFO_TOP).SetActive(true);
-		ViewObject(Consts.ViewCategory.FIXED_INFO_BOTTOM).SetActive(true);
-		StartCoroutine(manageAnim.info.IN());
-		StartCoroutine(manageAnim.info2.IN());
+		ShowGameInfo();
 		manageSound.ResumeBGM();
 		yield return new WaitForSeconds(0.3f);
 		canUseBattery = true;
