@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 using Consts;
@@ -8,7 +7,7 @@ public class CharacterTests
 	[Fact]
 	public void ACharacterUnlockedByItsConditionIsAnnouncedAndThenChosen()
 	{
-		using (Play p = new Play(Play.VETERAN.Concat(new object[] { "TOTAL_CELL", 25 }).ToArray())) {
+		using (Play p = new Play(Play.Veteran("TOTAL_CELL", 25))) {
 			p.StartStage(0);
 			p.Mine(10);
 			Assert.True(p.Until(GameSequence.GAMERESULTWAIT));

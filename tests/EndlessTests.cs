@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 using Consts;
@@ -38,7 +37,7 @@ public class EndlessTests
 	[Fact]
 	public void ThePauseMenuResumesAndLeavesThroughTheWorkExitDialog()
 	{
-		using (Play p = new Play(Play.VETERAN.Concat(new object[] { "ONETIME_USED_FILTERING", 0 }).ToArray())) {
+		using (Play p = new Play(Play.Veteran("ONETIME_USED_FILTERING", 0))) {
 			p.Press(ButtonCategory.TITLE, 0);
 			p.Until(GameSequence.STAGEWAIT);
 			p.host.Click("BUTTON-P:StageSelect.buttonView", 2);

@@ -1,26 +1,20 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 using Consts;
 
 public class MenuTests
 {
-	static object[] With(params object[] more)
-	{
-		return Play.VETERAN.Concat(more).ToArray();
-	}
-
 	[Fact]
 	public void AGateOpensWithEnoughStarsAndOtherwiseSaysWhatIsShort()
 	{
-		using (Play p = new Play(With("MISSION_SIZE", 12, "CLEAR_STAGE", 12, "RATE_N_0", 3))) {
+		using (Play p = new Play(Play.Veteran("MISSION_SIZE", 12, "CLEAR_STAGE", 12, "RATE_N_0", 3))) {
 			p.Press(ButtonCategory.TITLE, 0);
 			Assert.True(p.Until(GameSequence.STAGEWAIT));
 			p.TouchButton(p.Get<StageCell[]>("stagecellLists")[1].GetComponentInChildren<StageGate>());
 			Assert.StartsWith(string.Format(Utility.LocalizeText("GATE-SHORTAGE-1"), 1, 15, 3, 18), p.Dialog);
 			Assert.False(PlayerPrefs.HasKey("GATE_1"));
 		}
-		using (Play p = new Play(With("MISSION_SIZE", 12, "CLEAR_STAGE", 12, "RATE_N_0", 3, "RATE_N_1", 3, "RATE_N_2", 3, "RATE_N_3", 3, "RATE_N_4", 3, "RATE_N_5", 3))) {
+		using (Play p = new Play(Play.Veteran("MISSION_SIZE", 12, "CLEAR_STAGE", 12, "RATE_N_0", 3, "RATE_N_1", 3, "RATE_N_2", 3, "RATE_N_3", 3, "RATE_N_4", 3, "RATE_N_5", 3))) {
 			p.Press(ButtonCategory.TITLE, 0);
 			p.Until(GameSequence.STAGEWAIT);
 			p.TouchButton(p.Get<StageCell[]>("stagecellLists")[1].GetComponentInChildren<StageGate>());
@@ -36,7 +30,7 @@ public class MenuTests
 	[Fact]
 	public void StageInfoHelpsTakesTheRecordingSwitchAndOneTimeItemsFreeOnceThenPaid()
 	{
-		using (Play p = new Play(With("ONETIME_USED_HUKUTSU", 1))) {
+		using (Play p = new Play(Play.Veteran("ONETIME_USED_HUKUTSU", 1))) {
 			p.host.server[PlayerPrefs.GetString("ACCESS_CODE")] = 7;
 			p.Restart();
 			Assert.Equal(7, PlayerPrefs.GetInt("GEM_ORICHALCUM"));
@@ -64,7 +58,7 @@ public class MenuTests
 	[Fact]
 	public void APowerUpKitBoughtWithGemsRaisesItsLevel()
 	{
-		using (Play p = new Play(With("GEM_RUBY", 15))) {
+		using (Play p = new Play(Play.Veteran("GEM_RUBY", 15))) {
 			p.Press(ButtonCategory.TITLE, 1);
 			Assert.True(p.Until(GameSequence.SHOPWAIT));
 			p.Press(ButtonCategory.SHOP, 1);

@@ -21,6 +21,14 @@ public sealed class Play : IDisposable
 		"SCORE_N_1", "100", "SCORE_N_2", "100", "SCORE_N_3", "100",
 	};
 
+	/// <summary>
+	/// The veteran's save with more save data on top.
+	/// </summary>
+	public static object[] Veteran(params object[] more)
+	{
+		return VETERAN.Concat(more).ToArray();
+	}
+
 	public readonly string dir;
 	public readonly StringWriter log = new StringWriter();
 	public GameHost host;

@@ -1,15 +1,9 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 using Consts;
 
 public class PlayTests
 {
-	static object[] With(params object[] more)
-	{
-		return Play.VETERAN.Concat(more).ToArray();
-	}
-
 	[Fact]
 	public void ANormalMissionIsClearedAndItsGemsSaved()
 	{
@@ -55,7 +49,7 @@ public class PlayTests
 	[Fact]
 	public void LaterContinuesArePaidByAMovieOnceAndThenWithOrichalcumOrDeclined()
 	{
-		using (Play p = new Play(Play.VETERAN.Concat(new object[] { "FIRST_GAMEOVER", 20 }).ToArray())) {
+		using (Play p = new Play(Play.Veteran("FIRST_GAMEOVER", 20))) {
 			string code = PlayerPrefs.GetString("ACCESS_CODE");
 			p.host.server[code] = 10;
 			p.Restart();

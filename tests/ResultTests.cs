@@ -1,15 +1,9 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 using Consts;
 
 public class ResultTests
 {
-	static object[] With(params object[] more)
-	{
-		return Play.VETERAN.Concat(more).ToArray();
-	}
-
 	static void ClearFirstMission(Play p)
 	{
 		p.StartStage(0);
@@ -20,7 +14,7 @@ public class ResultTests
 	[Fact]
 	public void AResultIsSharedAndCountsTowardTheSharingCharacter()
 	{
-		using (Play p = new Play(With("EVERYPLAY", 1))) {
+		using (Play p = new Play(Play.Veteran("EVERYPLAY", 1))) {
 			ClearFirstMission(p);
 			Assert.Contains("Everyplay: recording stopped", p.log.ToString());
 			p.Press(ButtonCategory.RESULT, 4);
@@ -70,7 +64,7 @@ public class ResultTests
 	[Fact]
 	public void TheStoreReviewPromptComesAtItsIntervalAndEndsForGood()
 	{
-		using (Play p = new Play(With("REVIEW_COUNT", Define.REVIEW_INTERVAL_WORK - 1, "MISSION_SIZE", 5, "CLEAR_STAGE", 5))) {
+		using (Play p = new Play(Play.Veteran("REVIEW_COUNT", Define.REVIEW_INTERVAL_WORK - 1, "MISSION_SIZE", 5, "CLEAR_STAGE", 5))) {
 			ClearFirstMission(p);
 			Assert.Equal(Utility.LocalizeText("STORE-REVIEW-DIALOG"), p.Dialog);
 			p.host.Click("MessageDialog.tapA");
@@ -82,7 +76,7 @@ public class ResultTests
 	[Fact]
 	public void AWaterRockEndsTheRunWithAShortCircuit()
 	{
-		using (Play p = new Play(With("MISSION_SIZE", 7, "CLEAR_STAGE", 7, "SCORE_N_6", "1"))) {
+		using (Play p = new Play(Play.Veteran("MISSION_SIZE", 7, "CLEAR_STAGE", 7, "SCORE_N_6", "1"))) {
 			p.StartStage(6);
 			p.Mine(() => p.Get<bool>("isDeathState"));
 			Assert.True(p.Until(GameSequence.GAMERESULTWAIT));

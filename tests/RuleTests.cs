@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 using Consts;
@@ -8,11 +7,6 @@ using Consts;
 /// </summary>
 public class RuleTests
 {
-	static object[] With(params object[] more)
-	{
-		return Play.VETERAN.Concat(more).ToArray();
-	}
-
 	/// <summary>
 	/// Puts a rock of that kind where the next tap on the right column mines.
 	/// </summary>
@@ -74,7 +68,7 @@ public class RuleTests
 	[Fact]
 	public void DurableEquipmentKeepsTheAutomatonAliveThroughWater()
 	{
-		using (Play p = new Play(With("MISSION_SIZE", 7, "CLEAR_STAGE", 7, "SCORE_N_6", "1", "EQUIP_HAS_DEATHGUARD", 1, "EQUIP_USE", (int)EquipmentType.DEATHGUARD))) {
+		using (Play p = new Play(Play.Veteran("MISSION_SIZE", 7, "CLEAR_STAGE", 7, "SCORE_N_6", "1", "EQUIP_HAS_DEATHGUARD", 1, "EQUIP_USE", (int)EquipmentType.DEATHGUARD))) {
 			p.StartStage(6);
 			Assert.True(Place(p, RockCategory.DEATH, RockType.WATER, 0).checkEquip);
 			p.host.Tap(0);
@@ -87,7 +81,7 @@ public class RuleTests
 	[Fact]
 	public void ASpendTheServerRefusesLeavesTheGameOnStageInfo()
 	{
-		using (Play p = new Play(With("ONETIME_USED_FILTERING", 1, "GEM_ORICHALCUM", 10))) {
+		using (Play p = new Play(Play.Veteran("ONETIME_USED_FILTERING", 1, "GEM_ORICHALCUM", 10))) {
 			p.Press(ButtonCategory.TITLE, 0);
 			p.Until(GameSequence.STAGEWAIT);
 			p.host.Click("BUTTON-P:StageSelect.buttonView", 2);

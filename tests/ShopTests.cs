@@ -1,4 +1,3 @@
-using System.Linq;
 using Soomla.Store;
 using UnityEngine;
 using Xunit;
@@ -6,11 +5,6 @@ using Consts;
 
 public class ShopTests
 {
-	static object[] With(params object[] more)
-	{
-		return Play.VETERAN.Concat(more).ToArray();
-	}
-
 	[Fact]
 	public void ThePurchasePopupListsThePacksAndABuyEndsUnpaid()
 	{
@@ -42,7 +36,7 @@ public class ShopTests
 	[Fact]
 	public void EquipmentIsBoughtEquippedAndTakenOffAndGemsAreTraded()
 	{
-		using (Play p = new Play(With("GEM_RUBY", 100, "GEM_EMERALD", 10))) {
+		using (Play p = new Play(Play.Veteran("GEM_RUBY", 100, "GEM_EMERALD", 10))) {
 			p.Press(ButtonCategory.TITLE, 1);
 			p.Until(GameSequence.SHOPWAIT);
 			p.Press(ButtonCategory.SHOP_TAB, 1);

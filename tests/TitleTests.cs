@@ -38,7 +38,7 @@ public class TitleTests
 	[Fact]
 	public void TheServerSendsNewsAVersionUpBonusAndMaintenance()
 	{
-		using (Play p = new Play(Play.VETERAN.Concat(new object[] { "APP_VERSION", "0.9" }).ToArray())) {
+		using (Play p = new Play(Play.Veteran("APP_VERSION", "0.9"))) {
 			Assert.Contains("/news?lang=English", p.host.game.infoWebview.address.text);
 			Assert.True(p.host.game.versionupbonusDialog.IsShow());
 			p.host.Click("BUTTON-P:VersionUpBonus.buttonView");
@@ -65,7 +65,7 @@ public class TitleTests
 	[Fact]
 	public void EachFeatureHasItsTutorialWhenItFirstOpens()
 	{
-		using (Play p = new Play(Play.VETERAN.Concat(new object[] { "SHOW_SHOP", 0, "ITEM_TUTORIAL_SHOP", 0, "SHOW_CHARACHANGE", 0, "SHOW_ENDLESS", 0, "ITEM_TUTORIAL", 99 }).ToArray())) {
+		using (Play p = new Play(Play.Veteran("SHOW_SHOP", 0, "ITEM_TUTORIAL_SHOP", 0, "SHOW_CHARACHANGE", 0, "SHOW_ENDLESS", 0, "ITEM_TUTORIAL", 99))) {
 			p.Press(ButtonCategory.TITLE, 1);
 			p.FollowTutorial(() => PlayerPrefs.GetInt("SHOW_SHOP") == 2);
 			p.Press(ButtonCategory.SHOP, 0);
