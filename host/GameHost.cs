@@ -279,6 +279,12 @@ public class GameHost
 		game.stageCenterOnChilden.gameObject.AddComponent<UIGrid>();
 		game.stageCenterOnChilden.transform.SetParent(View(Consts.ViewCategory.STAGE), false);
 		game.PageLightView.transform.SetParent(View(Consts.ViewCategory.STAGE), false);
+		// The burst meter sits in the bottom info bar, as deep as AddSpecialMeter's flight walks up.
+		Transform meterFrame = new GameObject("BURSTGAUGE-FRAME").transform;
+		meterFrame.SetParent(View(Consts.ViewCategory.FIXED_INFO_BOTTOM), false);
+		Transform gauge = new GameObject("BURSTGAUGE").transform;
+		gauge.SetParent(meterFrame, false);
+		game.burst.transform.SetParent(gauge, false);
 		new GameObject("LOADING").AddComponent<TextMesh>().transform.SetParent(game.manageIntro.bootLoading.transform, false);
 		foreach (GameObject frame in game.focusFrames) {
 			frame.AddComponent<TweenAlpha>();

@@ -110,10 +110,10 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 		Consts.RockType type = rock.type;
 		bool isEmpty = rock.category == Consts.RockCategory.MINED || rock.category == Consts.RockCategory.EMPTY;
 		int power = GetPower(true);
-		bool canBreaking = isEmpty || ((type == Consts.RockType.UNBREAK) ? (usesSpecialRock || usesBonusTime) : power > rock.hardlv);
+		bool canBreaking = isEmpty || ((type == Consts.RockType.UNBREAK) ? (usesSpecialRock || usesBonusTime) : power > rock.hardlv - rock.wear);
 		if (!canBreaking && type != Consts.RockType.UNBREAK) {
-			// a hard rock gives way to the taps: each takes the power off its hardness
-			rock.hardlv -= power;
+			// a hard rock gives way to the taps: each wears the power off its hardness
+			rock.wear += power;
 		}
 		if (!isStarted) {
 			isStarted = true;
@@ -152,6 +152,10 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 			AddBreak(1);
 		}
 		yield return StartCoroutine(PushRock(canBreaking, isDrop, tap, mineY, isSideMove, mineY > 0, isReverse, isAntiGrav, isPanic, usesSpecialRock));
+		if (isDeathState) {
+			// the battery died during the step: the run has ended, and GameFinish takes it from here
+			yield break;
+		}
 
 		if (canBreaking) {
 			int depth = GetDepthINT();

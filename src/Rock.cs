@@ -16,6 +16,8 @@ public class Rock : MonoBehaviour {
 
 	public Consts.RockType type;
 	public int hardlv;
+	// What the taps too weak to break it have worn off its hardness.
+	public int wear;
 	public bool treasure;
 	public bool bonus;
 	public bool seethrough;
@@ -37,8 +39,8 @@ public class Rock : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Setting a category puts a new state in the cell: the break display ends and the collider is
-	/// live again.
+	/// Setting a category puts a new state in the cell: the break display ends, the collider is
+	/// live again and nothing is worn.
 	/// </summary>
 	public Consts.RockCategory category
 	{
@@ -48,6 +50,7 @@ public class Rock : MonoBehaviour {
 			_category = value;
 			breakFrame = -1;
 			colliderActive = true;
+			wear = 0;
 		}
 	}
 
@@ -108,6 +111,7 @@ public class Rock : MonoBehaviour {
 		category = rock.category;
 		type = rock.type;
 		hardlv = rock.hardlv;
+		wear = rock.wear;
 		treasure = rock.treasure;
 		bonus = rock.bonus;
 		seethrough = rock.seethrough;

@@ -62,9 +62,9 @@ public static class Utility
 	}
 
 	// Digit rows. A row of Nums shows a number right-aligned in its last `digits` slots, with at least
-	// `fill` digits (leading zeros; at least one digit); slots before them are left to the caller
-	// (signs, icons). Unused slots are emptied; a negative value empties them all; a number too long
-	// shows nines.
+	// `fill` digits (leading zeros, no more than the row holds; at least one digit); slots before
+	// them are left to the caller (signs, icons). Unused slots are emptied; a negative value empties
+	// them all; a number too long shows nines.
 	public static void UpdateNumsDigitXS(ref Num[] nums, long value, int digits, int fill, Consts.NumColor color = Consts.NumColor.WHITE)
 	{
 		UpdateNumsDigit(nums, value, digits, fill, color, Consts.NumType.XSMALL);
@@ -87,7 +87,7 @@ public static class Utility
 
 	static void UpdateNumsDigit(Num[] nums, long value, int digits, int fill, Consts.NumColor color, Consts.NumType type)
 	{
-		string text = value < 0 ? string.Empty : value.ToString().PadLeft(Math.Max(fill, 1), '0');
+		string text = value < 0 ? string.Empty : value.ToString().PadLeft(Math.Max(Math.Min(fill, digits), 1), '0');
 		if (text.Length > digits) {
 			text = new string('9', digits);
 		}

@@ -20,11 +20,11 @@ public class RuleTests
 	}
 
 	[Fact]
-	public void HardRocksWearDownAndUnbreakableOnesGiveWayOnlyInABurst()
+	public void HardRocksWearDownAndPayTheirHardnessAndUnbreakableOnesGiveWayOnlyInABurst()
 	{
 		using (Play p = new Play(Play.VETERAN)) {
 			p.StartStage(0);
-			Place(p, RockCategory.JEWEL, RockType.ORE, 2);
+			Place(p, RockCategory.JEWEL, RockType.RUBY, 2);
 			p.host.Tap(0);
 			p.host.Tap(0);
 			p.host.Wait(0.5f);
@@ -32,6 +32,7 @@ public class RuleTests
 			p.host.Tap(0);
 			p.host.Wait(0.5f);
 			Assert.Equal(1, p.Get<int>("breakCounter"));
+			Assert.Equal(1 + Define.HARDLV_ALCHEMY[2], p.Get<int>("countRUBY"));
 
 			p.Restart();
 			p.StartStage(0);
