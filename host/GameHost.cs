@@ -94,6 +94,12 @@ public class GameHost
 			Fill(prefab.AddComponent(Type.GetType(name + ", Game")), prefab.transform, 0);
 			Resources.Register(name, prefab);
 		}
+		// The gem icon's markers are the gems' sprites, in the order of StageInfo's flags.
+		GameObject[] markers = ((GameObject)Resources.Load("StageInfo")).GetComponent<StageInfo>().gems;
+		string[] gems = { "RUBY", "EMERALD", "SAPPHIRE", "ORICHALCUM" };
+		for (int i = 0; i < markers.Length; i++) {
+			markers[i].AddComponent<UISprite>().spriteName = "GAMEINFO-ICON-GEM-" + gems[i];
+		}
 		Application.levelLoader = LoadLevel;
 		new GameObject("Transition").AddComponent<Transition>();
 	}

@@ -128,10 +128,15 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 		stagecellLists = new StageCell[missions.Length];
 		pagelights = new PageLight[missions.Length];
 		int clear = storage.LoadMissionSize() / Define.STAGE_COUNT;
+		// the gates already open, one bit a page: their gates start hidden
+		int open = 0;
+		for (int i = 0; i < missions.Length; i++) {
+			open |= storage.LoadUnlockGate(i) ? 1 << i : 0;
+		}
 		for (int i = 0; i < missions.Length; i++) {
 			int star = (i > 0) ? GetStarCount(i - 1) : 0;
 			int need = (i < gates.Length) ? gates[i].value : 0;
-			GameObject cell = StageCell.Instantiate(stageCenterOnChilden.gameObject, i, (Consts.StageBGType)0, i, missions.Length, star, need, i <= clear);
+			GameObject cell = StageCell.Instantiate(stageCenterOnChilden.gameObject, open, (Consts.StageBGType)0, i, missions.Length, star, need, i <= clear);
 			stagecellLists[i] = cell.GetComponent<StageCell>();
 			pagelights[i] = PageLight.Instantiate(PageLightView, i).GetComponent<PageLight>();
 		}

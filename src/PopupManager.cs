@@ -24,6 +24,7 @@ public class PopupManager : MonoBehaviour {
 	int pageCount;
 	Consts.GameMode gameMode;
 	Shop shownShop;
+	StageInfo info;
 
 	/// <summary>
 	/// Shows the kit once the lead has set shop: its name and price.
@@ -36,6 +37,10 @@ public class PopupManager : MonoBehaviour {
 			ShopItem item = shop.item;
 			SetExplain( string.Format( shop.name, item.enchant1.value ) );
 			SetExplain2( item.gemcount1.count + " " + item.gemcount1.rtype );
+		}
+		if( info != null && info.isSelected )
+		{
+			ShowHelp( info.infotype );
 		}
 	}
 
@@ -97,8 +102,8 @@ public class PopupManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The mission-type icon and, in normal mode, one star per medal step (gold 3, silver 2,
-	/// bronze 1).
+	/// The mission-type icon, the gem icon with a marker for each gem the mission spawns, and, in
+	/// normal mode, one star per medal step (gold 3, silver 2, bronze 1).
 	/// </summary>
 	public void SetSubSprite( MissionStageData data, int rate )
 	{
@@ -115,6 +120,13 @@ public class PopupManager : MonoBehaviour {
 			stars[i].spriteName = "infoSTAR";
 			stars[i].gameObject.SetActive( gameMode == Consts.GameMode.NORMAL && i < count );
 		}
+		if( info != null )
+		{
+			Destroy( info.gameObject );
+		}
+		bool[] gems = { data.spawnRUBY, data.spawnEMERALD, data.spawnSAPPHIRE, data.spawnORICHALCUM };
+		info = StageInfo.Instantiate( gameObject, Consts.InfoType.GEM, gems ).GetComponent<StageInfo>();
+		info.transform.parent = transform;
 	}
 
 	/// <summary>
@@ -125,9 +137,9 @@ public class PopupManager : MonoBehaviour {
 		help.gameManager = gameManager;
 	}
 
-	public void ShowHelp()
+	public void ShowHelp( Consts.InfoType type = Consts.InfoType.GEM )
 	{
-		help.SetQuavolix( Consts.InfoType.GEM );
+		help.SetQuavolix( type );
 		help.Show( true );
 	}
 }

@@ -5,11 +5,12 @@ using Consts;
 public class MenuTests
 {
 	[Fact]
-	public void AGateOpensWithEnoughStarsAndOtherwiseSaysWhatIsShort()
+	public void AGateOpensWithEnoughStarsAndOtherwiseSaysWhatIsShortAndStaysOpen()
 	{
 		using (Play p = new Play(Play.Veteran("MISSION_SIZE", 12, "CLEAR_STAGE", 12, "RATE_N_0", 3))) {
 			p.Press(ButtonCategory.TITLE, 0);
 			Assert.True(p.Until(GameSequence.STAGEWAIT));
+			Assert.Null(p.Get<StageCell[]>("stagecellLists")[0].GetComponentInChildren<StageGate>());
 			p.TouchButton(p.Get<StageCell[]>("stagecellLists")[1].GetComponentInChildren<StageGate>());
 			Assert.StartsWith(string.Format(Utility.LocalizeText("GATE-SHORTAGE-1"), 1, 15, 3, 18), p.Dialog);
 			Assert.False(PlayerPrefs.HasKey("GATE_1"));
@@ -24,11 +25,16 @@ public class MenuTests
 			p.CloseDialogs();
 			p.Press(ButtonCategory.PAGE, 1);
 			Assert.Equal(1, PlayerPrefs.GetInt("LAST_PAGE"));
+			Application.Quit();
+			p.Restart();
+			p.Press(ButtonCategory.TITLE, 0);
+			p.Until(GameSequence.STAGEWAIT);
+			Assert.Null(p.Get<StageCell[]>("stagecellLists")[1].GetComponentInChildren<StageGate>());
 		}
 	}
 
 	[Fact]
-	public void StageInfoHelpsTakesTheRecordingSwitchAndOneTimeItemsFreeOnceThenPaid()
+	public void StageInfoHelpsShowsItsGemsTakesTheRecordingSwitchAndOneTimeItemsFreeOnceThenPaid()
 	{
 		using (Play p = new Play(Play.Veteran("ONETIME_USED_HUKUTSU", 1))) {
 			p.host.server[PlayerPrefs.GetString("ACCESS_CODE")] = 7;
@@ -38,8 +44,15 @@ public class MenuTests
 			p.Until(GameSequence.STAGEWAIT);
 			p.host.Click("BUTTON-P:StageSelect.buttonView", 2);
 			Assert.True(p.Until(GameSequence.STAGEINFOWAIT));
+			PopupManager popup = p.Get<PopupManager[]>("managePopups")[(int)PopupCategory.STAGEINFO];
 			p.Press(ButtonCategory.MISSION_INFORMATION, 2);
-			Assert.True(p.Get<PopupManager[]>("managePopups")[(int)PopupCategory.STAGEINFO].help.IsShow());
+			Assert.True(popup.help.IsShow());
+			p.CloseDialogs();
+			// the gem icon marks the mission's ruby and emerald, and explains them when tapped
+			StageInfo gems = popup.GetComponentInChildren<StageInfo>();
+			Assert.Equal(new[] { true, true, false, false }, System.Array.ConvertAll(gems.gems, g => g.activeSelf));
+			p.TouchButton(gems);
+			Assert.True(popup.help.IsShow());
 			p.CloseDialogs();
 			p.Touch(p.host.game.toggleEveryPlay);
 			Assert.Equal(1, PlayerPrefs.GetInt("EVERYPLAY"));
