@@ -37,9 +37,15 @@ public class Cell : MonoBehaviour, IButtonConfig {
 		return ret;
 	}
 
+	/// <summary>
+	/// A locked cell ignores taps.
+	/// </summary>
 	public void OnRelease( Consts.ButtonCategory category, Consts.ButtonType type )
 	{
-		_isSelected = true;
+		if( _isUnlock )
+		{
+			_isSelected = true;
+		}
 	}
 
 	/// <summary>

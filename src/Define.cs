@@ -73,7 +73,7 @@ public static class Define
 	public static readonly int[] NUM_MAX_DIGIT_MAIN = {
 		4, 8, 2, 4, 4, 4, 4, 4, 4, 4, 4,	// JEWEL, DOLLAR (score), LEVEL, GEM_A..GEM_H
 		3, 3, 3, 3, 2, 3, 2, 4,				// INFO_MISSIONLEVEL .. MISSION_INFO_NUMBER
-		4, 1, 3, 5, 0, 8, 3, 3, 3, 0, 0, 0,	// depth, decimals, trade rate, MISSION_NUMBER, -, best score, *_MAIN
+		4, 1, 4, 5, 0, 8, 3, 3, 3, 0, 0, 0,	// depth, decimals, trade rate (the × and 3 digits), MISSION_NUMBER, -, best score, *_MAIN
 	};
 	public const int NUM_MAX_DIGIT_STAGE = 3;
 	public const int NUM_MAX_DIGIT_GATE = 6;

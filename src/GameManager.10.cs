@@ -149,7 +149,12 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 		setMission(Mathf.Min(storage.LoadMissionSize(), missionMax - 1));
 		endlessLV = EndlessMaxLV();
 
-		// shop state
+		// shop state, and the status display as the player left it
+		if (storage.LoadShowStatus()) {
+			showsStatusMode = true;
+			StartCoroutine(manageAnim.showstatus.IN());
+			StartCoroutine(manageAnim.statusarrow.ROTATEIN());
+		}
 		equipment = storage.LoadUseEquipment();
 		UpdateEquipment();
 		UpdatePUKButtons();
@@ -666,6 +671,12 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 
 	private void OnMarketItemsRefreshFinished(List<MarketItem> items)
 	{
+		// each pack's cell shows the price the store gives for its product
+		Cell[] purchases = cellLists[2];
+		for (int i = 0; i < purchases.Length; i++) {
+			string product_id = ((PurchaseWithMarket)StoreInfo.CurrencyPacks[i].PurchaseType).MarketItem.ProductId;
+			purchases[i].priceLabel.text = items.Find(item => item.ProductId == product_id).MarketPriceAndCurrency;
+		}
 		refreshedPrice = true;
 	}
 

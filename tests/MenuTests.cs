@@ -69,7 +69,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void APowerUpKitBoughtWithGemsRaisesItsLevel()
+	public void APowerUpKitBoughtWithGemsRaisesItsLevelAndTheStatusDisplayStaysOpen()
 	{
 		using (Play p = new Play(Play.Veteran("GEM_RUBY", 15))) {
 			p.Press(ButtonCategory.TITLE, 1);
@@ -87,6 +87,9 @@ public class MenuTests
 			Assert.Equal(1, PlayerPrefs.GetInt("PUK_POWER"));
 			Assert.Equal(5, PlayerPrefs.GetInt("GEM_RUBY"));
 			Assert.Equal((ButtonType)(96 + 1), p.Get<Button[][]>("buttons")[(int)ButtonCategory.SHOP_STATUS_POWER][1].type);
+			Application.Quit();
+			p.Restart();
+			Assert.True(p.Get<bool>("showsStatusMode"));
 		}
 	}
 }

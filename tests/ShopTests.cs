@@ -14,6 +14,7 @@ public class ShopTests
 			Cell[] packs = p.Get<Cell[][]>("cellLists")[2];
 			Assert.Equal(StoreInfo.CurrencyPacks.Count, packs.Length);
 			Assert.Equal(string.Format(Utility.LocalizeText("CELL-PURCHASE"), 30, 3, 0), packs[1].purchaseLabel.text);
+			Assert.Equal(((PurchaseWithMarket)StoreInfo.CurrencyPacks[1].PurchaseType).MarketItem.MarketPriceAndCurrency, packs[1].priceLabel.text);
 			p.TouchButton(packs[1]);
 			p.host.Wait(1f);
 			Assert.Equal(Utility.LocalizeText("PURCHASE-UNPAID"), p.Dialog);
@@ -34,12 +35,15 @@ public class ShopTests
 	}
 
 	[Fact]
-	public void EquipmentIsBoughtEquippedAndTakenOffAndGemsAreTraded()
+	public void EquipmentIsBoughtEquippedAndTakenOffUnlessLockedAndGemsAreTraded()
 	{
 		using (Play p = new Play(Play.Veteran("GEM_RUBY", 100, "GEM_EMERALD", 10))) {
 			p.Press(ButtonCategory.TITLE, 1);
 			p.Until(GameSequence.SHOPWAIT);
 			p.Press(ButtonCategory.SHOP_TAB, 1);
+			// the death guard is still locked: a tap on it does nothing
+			p.TouchButton(p.Get<Cell[][]>("cellLists")[0][3]);
+			Assert.Equal(GameSequence.SHOPWAIT, p.Sequence);
 			Cell helmet = p.Get<Cell[][]>("cellLists")[0][0];
 			p.TouchButton(helmet);
 			p.host.Click("MessageDialog.tapYes");
