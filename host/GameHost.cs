@@ -280,6 +280,14 @@ public class GameHost
 		game.shopScrollViews[(int)Consts.ShopScrollType.EQUIP].transform.SetParent(View(Consts.ViewCategory.SCROLL_EQUIPMENT), false);
 		game.shopScrollViews[(int)Consts.ShopScrollType.TRADE].transform.SetParent(View(Consts.ViewCategory.SCROLL_GEMTRADE), false);
 		View(Consts.ViewCategory.ONETIMEITEM).SetParent(View(Consts.ViewCategory.STAGEINFO), false);
+		View(Consts.ViewCategory.OPTIONS).SetParent(View(Consts.ViewCategory.OPTION), false);
+		// Buttons the scene places in its popups: the options' first page opens the how-to and the
+		// credit, and those and the pause menu's mission popup each have a close.
+		PlaceButton(Consts.ViewCategory.OPTIONS, Consts.ButtonCategory.OPTION_PAGE, Consts.ButtonType.OPTION_HOWTO);
+		PlaceButton(Consts.ViewCategory.OPTIONS, Consts.ButtonCategory.OPTION_PAGE, Consts.ButtonType.OPTION_CREDIT);
+		PlaceButton(Consts.ViewCategory.HOWTO, Consts.ButtonCategory.OPTION_PAGE, Consts.ButtonType.CANCEL_SQUARE);
+		PlaceButton(Consts.ViewCategory.CREDIT, Consts.ButtonCategory.OPTION_PAGE, Consts.ButtonType.CANCEL_SQUARE);
+		PlaceButton(Consts.ViewCategory.MISSION, Consts.ButtonCategory.PAUSE, Consts.ButtonType.CANCEL_SQUARE);
 		game.scoreborads[0].transform.SetParent(View(Consts.ViewCategory.RESULT), false);
 		game.scoreborads[1].transform.SetParent(View(Consts.ViewCategory.PAUSEMENU_M), false);
 		game.stageCenterOnChilden.gameObject.AddComponent<UIGrid>();
@@ -309,6 +317,13 @@ public class GameHost
 		}
 		game.versionupbonusDialog.dialog.SetActive(false);
 		game.versionupbonusDialog.fade.SetActive(false);
+	}
+
+	void PlaceButton(Consts.ViewCategory view, Consts.ButtonCategory category, Consts.ButtonType type)
+	{
+		Button button = Button.Instantiate(game, View(view).gameObject, 1).GetComponent<Button>();
+		button.category = category;
+		button.type = type;
 	}
 
 	Transform View(Consts.ViewCategory category)

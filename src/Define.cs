@@ -66,7 +66,7 @@ public static class Define
 	public static readonly int[] BUTTON_COUNTS = {
 		0, 0, 0, 0, 1, 3, 6, 8,		// MISSION_PAGE .. RESULT
 		1, 4, 2, 3, 2, 2, 3, 1,		// PURCHASE .. PURCHASE_INFORMATION
-		3, 1, 5, 5, 5, 4,			// PAUSE .. MISSION_INFORMATION
+		5, 1, 5, 5, 5, 4,			// PAUSE .. MISSION_INFORMATION
 	};
 
 	// Digits per NumCategory

@@ -16,7 +16,7 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 		{ Consts.ButtonCategory.TITLE, new Consts.ButtonType[] { Consts.ButtonType.TITLE_PLAY, Consts.ButtonType.TITLE_SHOP, Consts.ButtonType.TITLE_CHARACTER, Consts.ButtonType.TITLE_OPTION, Consts.ButtonType.TITLE_LEADERBOARD, Consts.ButtonType.TITLE_STATUS } },
 		{ Consts.ButtonCategory.TITLE_MODECHANGE, new Consts.ButtonType[] { Consts.ButtonType.MODECHANGE_LEFT, Consts.ButtonType.MODECHANGE_RIGHT } },
 		{ Consts.ButtonCategory.GAME, new Consts.ButtonType[] { Consts.ButtonType.GAME_PAUSE } },
-		{ Consts.ButtonCategory.PAUSE, new Consts.ButtonType[] { Consts.ButtonType.GAME_PLAY, Consts.ButtonType.GAME_TITLE, Consts.ButtonType.GAME_RETRY } },
+		{ Consts.ButtonCategory.PAUSE, new Consts.ButtonType[] { Consts.ButtonType.GAME_PLAY, Consts.ButtonType.GAME_TITLE, Consts.ButtonType.GAME_RETRY, Consts.ButtonType.PAUSE_MISSION, Consts.ButtonType.PAUSE_OPTION } },
 		{ Consts.ButtonCategory.RESULT, new Consts.ButtonType[] { Consts.ButtonType.GAME_TITLE, Consts.ButtonType.GAME_RETRY, Consts.ButtonType.GAME_CONTINUE, Consts.ButtonType.SHARE, Consts.ButtonType.SHARE_TWITTER, Consts.ButtonType.STAGEINFO_HELP, Consts.ButtonType.SHARE_FACEBOOK, Consts.ButtonType.SHARE_EVERYPLAY } },
 		{ Consts.ButtonCategory.CONTINUE, new Consts.ButtonType[] { Consts.ButtonType.CONTINUE_ORICHALCUM, Consts.ButtonType.CONTINUE_MOVIE, Consts.ButtonType.CONTINUE_CANCEL } },
 		{ Consts.ButtonCategory.MISSION_SELECT, new Consts.ButtonType[] { Consts.ButtonType.MISSION_CANCEL } },
@@ -454,6 +454,11 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 			}
 			break;
 		case Consts.ButtonCategory.PAUSE:
+			// the mission popup opens over the pause menu, and its close leads back to it
+			if (sequence == Consts.GameSequence.MISSIONWAIT && type == Consts.ButtonType.CANCEL_SQUARE) {
+				sequence = Consts.GameSequence.MISSIONOUT;
+				return;
+			}
 			if (sequence != Consts.GameSequence.PAUSEMENU) {
 				return;
 			}
@@ -470,6 +475,15 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 					oldsequence = sequence;
 					sequence = isTitle ? Consts.GameSequence.GAMEEND : Consts.GameSequence.GAMERETRY;
 				}
+				break;
+			case Consts.ButtonType.PAUSE_MISSION:
+				showsPauseMenu = true;
+				sequence = Consts.GameSequence.MISSIONIN;
+				break;
+			case Consts.ButtonType.PAUSE_OPTION:
+				showsPauseMenu = true;
+				oldsequence = sequence;
+				sequence = Consts.GameSequence.OPTIONIN;
 				break;
 			}
 			break;
@@ -577,12 +591,28 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 			}
 			break;
 		case Consts.ButtonCategory.OPTION_PAGE:
+			// the how-to and the credit open over the options, and their closes lead back to them
+			if (sequence == Consts.GameSequence.HOWTOWAIT && type == Consts.ButtonType.CANCEL_SQUARE) {
+				sequence = Consts.GameSequence.HOWTOOUT;
+				return;
+			}
 			if (sequence != Consts.GameSequence.OPTIONWAIT) {
 				return;
 			}
 			switch (type) {
 			case Consts.ButtonType.CANCEL_SQUARE:
-				sequence = Consts.GameSequence.OPTIONOUT;
+				if (ViewObject(Consts.ViewCategory.CREDIT).activeSelf) {
+					sequence = Consts.GameSequence.GAMESTOP;
+					StartCoroutine(ShowPopup(Consts.PopupCategory.CREDIT, false));
+				} else {
+					sequence = Consts.GameSequence.OPTIONOUT;
+				}
+				break;
+			case Consts.ButtonType.OPTION_HOWTO:
+				sequence = Consts.GameSequence.HOWTOIN;
+				break;
+			case Consts.ButtonType.OPTION_CREDIT:
+				StartCoroutine(ShowPopup(Consts.PopupCategory.CREDIT, true));
 				break;
 			case Consts.ButtonType.OPTION_PREV:
 				UpdateOptionPage(-1);

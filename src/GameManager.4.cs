@@ -338,6 +338,9 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 					sequence = oldsequence;
 					oldsequence = Consts.GameSequence.EMPTY;
 				}
+				// the how-to and the credit close back to the options they were opened from
+				else if(category == Consts.PopupCategory.HOWTO || category == Consts.PopupCategory.CREDIT)
+					sequence = Consts.GameSequence.OPTIONWAIT;
 				//ポップアップに付随する処理
 				else if(category == Consts.PopupCategory.LOADING) {
 					// CAN NOTHING

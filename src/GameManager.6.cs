@@ -288,7 +288,10 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 			return;
 		}
 		// No drain in pause, how-to or option screens, or after the game has stopped, so menu time
-		// does not cost charge.
+		// does not cost charge; nor while a popup of the pause menu opens, stays or closes.
+		if (showsPauseMenu) {
+			return;
+		}
 		switch (sequence) {
 			case Consts.GameSequence.GAMEPAUSEIN:
 			case Consts.GameSequence.GAMEPAUSEOUT:

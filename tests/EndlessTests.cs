@@ -35,7 +35,7 @@ public class EndlessTests
 	}
 
 	[Fact]
-	public void ThePauseMenuResumesAndLeavesThroughTheWorkExitDialog()
+	public void ThePauseMenuShowsTheMissionAndOptionsResumesAndLeavesThroughTheWorkExitDialog()
 	{
 		using (Play p = new Play(Play.Veteran("ONETIME_USED_FILTERING", 0))) {
 			p.Press(ButtonCategory.TITLE, 0);
@@ -49,6 +49,17 @@ public class EndlessTests
 			p.Press(ButtonCategory.GAME, 0);
 			Assert.True(p.Until(GameSequence.PAUSEMENU));
 			Assert.Equal(ScoreBoardType.PAUSE, p.host.game.scoreborads[1].IsPause ? ScoreBoardType.PAUSE : ScoreBoardType.EMPTY);
+			int battery = p.host.game.battery.count;
+			p.Press(ButtonCategory.PAUSE, 3);
+			Assert.True(p.Until(GameSequence.MISSIONWAIT));
+			p.host.Wait(3f);
+			p.host.Click("BUTTON-P:MISSION");
+			Assert.True(p.Until(GameSequence.PAUSEMENU));
+			p.Press(ButtonCategory.PAUSE, 4);
+			Assert.True(p.Until(GameSequence.OPTIONWAIT));
+			p.Press(ButtonCategory.OPTION_PAGE, 0);
+			Assert.True(p.Until(GameSequence.PAUSEMENU));
+			Assert.Equal(battery, p.host.game.battery.count);
 			p.Press(ButtonCategory.PAUSE, 0);
 			Assert.True(p.Until(GameSequence.WAIT));
 			p.Press(ButtonCategory.GAME, 0);

@@ -21,11 +21,21 @@ public class TitleTests
 	}
 
 	[Fact]
-	public void OptionsPageThroughAndClose()
+	public void OptionsOpenTheHowToAndTheCreditPageThroughAndClose()
 	{
 		using (Play p = new Play(Play.VETERAN)) {
 			p.Press(ButtonCategory.TITLE, 3);
 			Assert.True(p.Until(GameSequence.OPTIONWAIT));
+			p.host.Click("BUTTON-P:OPTIONS", 0);
+			Assert.True(p.Until(GameSequence.HOWTOWAIT));
+			p.host.Click("BUTTON-P:HOWTO");
+			Assert.True(p.Until(GameSequence.OPTIONWAIT));
+			p.host.Click("BUTTON-P:OPTIONS", 1);
+			p.host.Wait(1f);
+			Assert.True(p.host.game.gameViews[(int)ViewCategory.CREDIT].activeSelf);
+			p.host.Click("BUTTON-P:CREDIT");
+			Assert.True(p.Until(GameSequence.OPTIONWAIT));
+			Assert.False(p.host.game.gameViews[(int)ViewCategory.CREDIT].activeSelf);
 			Options options = p.host.game.manageOptions;
 			Assert.True(options.IsFirstPage());
 			p.Press(ButtonCategory.OPTION_PAGE, 2);
