@@ -282,12 +282,14 @@ public class GameHost
 		View(Consts.ViewCategory.ONETIMEITEM).SetParent(View(Consts.ViewCategory.STAGEINFO), false);
 		View(Consts.ViewCategory.OPTIONS).SetParent(View(Consts.ViewCategory.OPTION), false);
 		// Buttons the scene places in its popups: the options' first page opens the how-to and the
-		// credit, and those and the pause menu's mission popup each have a close.
+		// credit, and those and the pause menu's mission popup each have a close; the mission popup
+		// holds its labels.
 		PlaceButton(Consts.ViewCategory.OPTIONS, Consts.ButtonCategory.OPTION_PAGE, Consts.ButtonType.OPTION_HOWTO);
 		PlaceButton(Consts.ViewCategory.OPTIONS, Consts.ButtonCategory.OPTION_PAGE, Consts.ButtonType.OPTION_CREDIT);
 		PlaceButton(Consts.ViewCategory.HOWTO, Consts.ButtonCategory.OPTION_PAGE, Consts.ButtonType.CANCEL_SQUARE);
 		PlaceButton(Consts.ViewCategory.CREDIT, Consts.ButtonCategory.OPTION_PAGE, Consts.ButtonType.CANCEL_SQUARE);
 		PlaceButton(Consts.ViewCategory.MISSION, Consts.ButtonCategory.PAUSE, Consts.ButtonType.CANCEL_SQUARE);
+		Make(typeof(MissionLabel), "MissionLabel", View(Consts.ViewCategory.MISSION), 1);
 		game.scoreborads[0].transform.SetParent(View(Consts.ViewCategory.RESULT), false);
 		game.scoreborads[1].transform.SetParent(View(Consts.ViewCategory.PAUSEMENU_M), false);
 		game.stageCenterOnChilden.gameObject.AddComponent<UIGrid>();

@@ -189,6 +189,10 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 				Consts.UnlockType utype = GetUnlockMap();
 				PopupObject(category).SetUnlock(utype);
 			}
+			if(category == Consts.PopupCategory.OPTION)
+				UpdateOptionPage(0);
+			if(category == Consts.PopupCategory.MISSION)
+				ViewObject(viewCategory).GetComponentInChildren<MissionLabel>(true).SetLabel(missionNo, gaugeMission.amount);
 
 			//レターのイン
 			if(Define.USE_LETTER && category == Consts.PopupCategory.STAGE)

@@ -52,6 +52,10 @@ public class EndlessTests
 			int battery = p.host.game.battery.count;
 			p.Press(ButtonCategory.PAUSE, 3);
 			Assert.True(p.Until(GameSequence.MISSIONWAIT));
+			MissionLabel label = p.host.game.gameViews[(int)ViewCategory.MISSION].GetComponentInChildren<MissionLabel>();
+			float progress = p.host.game.gaugeMission.amount;
+			Assert.True(progress > 0f);
+			Assert.Equal(new[] { "ＭＩＳＳＩＯＮ ＮＯ.3", Mathf.RoundToInt(progress * 100) + "％" }, new[] { label.labelMission.text, label.labelProgress.text });
 			p.host.Wait(3f);
 			p.host.Click("BUTTON-P:MISSION");
 			Assert.True(p.Until(GameSequence.PAUSEMENU));

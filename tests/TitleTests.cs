@@ -26,6 +26,8 @@ public class TitleTests
 		using (Play p = new Play(Play.VETERAN)) {
 			p.Press(ButtonCategory.TITLE, 3);
 			Assert.True(p.Until(GameSequence.OPTIONWAIT));
+			Button[] arrows = p.Get<Button[][]>("buttons")[(int)ButtonCategory.OPTION_PAGE].Skip(1).ToArray();
+			Assert.Equal(new[] { false, true }, arrows.Select(arrow => arrow.gameObject.activeSelf));
 			p.host.Click("BUTTON-P:OPTIONS", 0);
 			Assert.True(p.Until(GameSequence.HOWTOWAIT));
 			p.host.Click("BUTTON-P:HOWTO");
