@@ -180,6 +180,7 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig
                     count++;
                 }
             }
+            rockfixloader.Dispose();
         }
 
         // unlock
@@ -216,7 +217,7 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig
             {
                 object ret = -99;
                 param.TryGetValue("id", out ret);
-                int index = Convert.ToInt32(ret);
+                int index = Convert.ToInt32(ret ?? -99);
 
                 // Characters are packed in file order, so characters[k] is the k-th row with a
                 // non-negative id, not the character whose id is k.
@@ -252,7 +253,7 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig
             {
                 object ret = -99;
                 param.TryGetValue("id", out ret);
-                int index = Convert.ToInt32(ret);
+                int index = Convert.ToInt32(ret ?? -99);
 
                 if (index >= 0)
                 {
@@ -494,7 +495,7 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig
                 param.TryGetValue("id", out ret);
                 // Hints are indexed by id, so ids must run from 0 to row count minus 1. A gap
                 // leaves a null slot, and an id equal to or above the row count throws.
-                int index = Convert.ToInt32(ret);
+                int index = Convert.ToInt32(ret ?? -99);
 
                 if (index >= 0)
                 {
@@ -516,7 +517,7 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig
                 param.TryGetValue("id", out ret);
                 // Shops follow the same rule as hints: the id is the array index, so ids must be
                 // unique and below the number of rows.
-                int index = Convert.ToInt32(ret);
+                int index = Convert.ToInt32(ret ?? -99);
 
                 if (index >= 0)
                 {

@@ -411,7 +411,7 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 		}
 
 		//ボタン
-		int category = -1;
+		int category = p_category == Consts.PopupCategory.OPTION ? (int)Consts.ButtonCategory.OPTION_PAGE : -1;
 		if(ButtonSize(category) > 2)
 		{
 				bool isPrev	= p_category == Consts.PopupCategory.STAGE ? true : PopupObject(p_category).HasPrev();

@@ -909,6 +909,7 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 					if (u.lv == m) {
 						string title = Utility.LocalizeText("DIALOG-INFORMATION-TITLE");
 						ShowInformationDialog(title, u.message);
+						isShow = true;
 						storage.SaveEndlessLV(EndlessMaxLV());
 						break;
 					}

@@ -126,8 +126,9 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
                         // the ad opens.
                         reloadingAdContinueRoutine = StartCoroutine(CoRewardReloadWaitTimer());
                     } else {
-                        // No usable reward was picked, so this reports the error right away.
-                        // MovieRewardError is a no-op unless showsAdContinue is set.
+                        // No usable reward was picked, so this reports the error right away;
+                        // MovieRewardError acts only while showsAdContinue is set.
+                        showsAdContinue = true;
                         MovieRewardError();
                     }
 

@@ -447,16 +447,15 @@ public class Num : MonoBehaviour {
 		transform.parent = poolObjRoot.transform;
 		gameObject.name = "POOL:" + gameObject.name;
 		poolObj.Add( gameObject );
-		poolObjRoot.name = "POOL[Num] count:" + (poolObj.Count + 1);
+		poolObjRoot.name = "POOL[Num] count:" + poolObj.Count;
 	}
 	/// <summary>
-	/// On real destruction the object leaves the pool; once the pool is empty the root reference is
-	/// dropped and the next Instantiate creates a new root.
+	/// On real destruction a pooled object leaves the pool; once the last one has left, the root
+	/// reference is dropped and the next Instantiate creates a new root.
 	/// </summary>
 	public void OnDestroy()
 	{
-		poolObj.Remove( gameObject );
-		if( poolObj.Count <= 0 )
+		if( poolObj.Remove( gameObject ) && poolObj.Count <= 0 )
 		{
 			poolObjRoot = null;
 		}

@@ -126,7 +126,6 @@ public class PopupManager : MonoBehaviour {
 		}
 		bool[] gems = { data.spawnRUBY, data.spawnEMERALD, data.spawnSAPPHIRE, data.spawnORICHALCUM };
 		info = StageInfo.Instantiate( gameObject, Consts.InfoType.GEM, gems ).GetComponent<StageInfo>();
-		info.transform.parent = transform;
 	}
 
 	/// <summary>

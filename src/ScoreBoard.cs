@@ -173,7 +173,7 @@ public class ScoreBoard : MonoBehaviour
 			bonus.SetActive(!isNormal);
 			worklv.SetActive(isNormal);
 			hintView.SetActive(type == Consts.ScoreBoardType.RESULT);
-			for (int i=0; i<DIGITS.Length; i++) {
+			for (int i=0; i<nums.Length; i++) {
 				// Rows whose digits are inactive are skipped, and their count is ignored.
 				if (Utility.IsActiveNums(nums[i])) {
 					if (i <= 3) {

@@ -61,6 +61,7 @@ public class StageInfo : MonoBehaviour, IButtonConfig {
 	}
 
 	public	void Start () {
+		this.transform.parent = parent;
 		this.transform.localScale = Vector3.one;
 		this.transform.localPosition = Vector3.zero;
 		

@@ -20,6 +20,18 @@ public class PlayTests
 		}
 	}
 
+	[Fact]
+	public void AClearThatReachesAnUnlockLevelAnnouncesTheUnlock()
+	{
+		using (Play p = new Play(Play.Veteran("MISSION_SIZE", 3, "CLEAR_STAGE", 3))) {
+			p.StartStage(3);
+			p.Mine(() => false);
+			Assert.True(p.Until(GameSequence.INFORMATIONIN));
+			Assert.Equal(Utility.LocalizeText("UNLOCK-CHARACHANGE"), p.Dialog);
+			Assert.Equal(4, PlayerPrefs.GetInt("CLEAR_STAGE"));
+		}
+	}
+
 	/// <summary>
 	/// Digs mission 2 past half its goal and waits for the battery to run out.
 	/// </summary>
