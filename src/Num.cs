@@ -27,7 +27,7 @@ public class Num : MonoBehaviour {
 	/// Starts at int.MinValue with type MAX so the first SetNum never matches the cached state and
 	/// always draws.
 	/// </summary>
-	int _num = -2147483647 - 1;
+	int _num = int.MinValue;
 	Consts.NumType _type = Consts.NumType.MAX;
 	Consts.NumColor _color = Consts.NumColor.EMPTY;
 
@@ -52,7 +52,7 @@ public class Num : MonoBehaviour {
 			poolObjRoot.SetActive( false );
 		}
 		GameObject ret;
-		bool flg = false;
+		bool isNew = false;
 		if( poolObj.Count > 0 )
 		{
 			ret = poolObj[0];
@@ -61,7 +61,7 @@ public class Num : MonoBehaviour {
 		}
 		else
 		{
-			flg = true;
+			isNew = true;
 			Object obj = Resources.Load( "Num" );
 			ret = (GameObject)GameObject.Instantiate( obj );
 		}
@@ -70,7 +70,7 @@ public class Num : MonoBehaviour {
 		script._depth = depth;
 		script.parent = parent.transform;
 		script.transform.name = "NUM-P:" + parent.name;
-		if( !flg )
+		if( !isNew )
 		{
 			script.Init();
 		}
@@ -117,7 +117,7 @@ public class Num : MonoBehaviour {
 		{
 			// Types after PERCENT are gem icons named by the entry at PERCENT's index plus the
 			// enum name, e.g. that prefix plus "RUBY".
-			if( (int)type > (int)Consts.NumType.PERCENT )
+			if( type > Consts.NumType.PERCENT )
 			{
 				spriteName = SPRITE_NAMES[(int)Consts.NumType.PERCENT] + type.ToString();
 			}
@@ -319,7 +319,7 @@ public class Num : MonoBehaviour {
 	{
 		// Rock type value 2 maps to PERCENT and 3 to the first gem after it, so gem order in
 		// NumType must follow RockType order.
-		Consts.NumType icon = (Consts.NumType)((int)Consts.NumType.PERCENT + ((int)type - 2));
+		Consts.NumType icon = (Consts.NumType)((int)Consts.NumType.PERCENT + ((int)type - (int)Consts.RockType.GEM));
 		SetIcon( icon );
 	}
 	
@@ -467,8 +467,6 @@ public class Num : MonoBehaviour {
 	/// </summary>
 	void UpdateObjectStatus()
 	{
-		string str = string.Empty;
-		str = "NUM[" + _num.ToString() + "]";
-		transform.name = str;
+		transform.name = "NUM[" + _num.ToString() + "]";
 	}
 }

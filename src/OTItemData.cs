@@ -79,7 +79,6 @@ public class OTItemData : MonoBehaviour {
 	}
 	void UpdateObjectName()
 	{
-		string str = "ONETIMEITEM " + _type;
-		name = str;
+		name = "ONETIMEITEM " + _type;
 	}
 }

@@ -139,7 +139,6 @@ public class PageLight : MonoBehaviour, IButtonConfig {
 
 	void UpdateObjectName()
 	{
-		string str = "PAGELIGHT";
-		transform.name = str;
+		transform.name = "PAGELIGHT";
 	}
 }
