@@ -52,7 +52,7 @@ public class IntroductionManager
 	
 	private bool check = false;
 	private bool finish = false;
-	private bool skip = false;
+	private bool canSkip = false;
 	private bool isScroll = false;
 	
 	/// <summary>
@@ -61,7 +61,7 @@ public class IntroductionManager
 	/// <param name="taparea">タップした位置</param>
 	public void OnRelease(int taparea)
 	{
-		if (!skip) { return; }
+		if (!canSkip) { return; }
 
 		// 7777 is the tap area that skips the intro, honoured only after SetCanSkip(true).
 		if (7777 == taparea)
@@ -72,7 +72,7 @@ public class IntroductionManager
 	
 	public void SetCanSkip(bool flg)
 	{
-		this.skip = flg;
+		this.canSkip = flg;
 	}
 
 	public void StartScroll()
@@ -107,7 +107,7 @@ public class IntroductionManager
 		introLabel.text = Utility.LocalizeText("INTRO-DEMO");
 		// The skip label reflects the skip flag as set at this moment; later SetCanSkip calls do
 		// not show it.
-		skipLabel.gameObject.SetActive(skip);
+		skipLabel.gameObject.SetActive(canSkip);
 		
 		StartCoroutine(animLabelIntro.IN());
 		yield return new WaitForSeconds(animLabelIntro.tweenINPosition.duration);

@@ -32,14 +32,14 @@ public class QuavolixDialog : MonoBehaviour
 		explain.text = Utility.LocalizeText("QUAVOLIX-" + type + "-EXPLAIN");
 	}
 
-	public void Show(bool b)
+	public void Show(bool show)
 	{
-		StartCoroutine(ShowAnim(b));
+		StartCoroutine(ShowAnim(show));
 	}
 
-	IEnumerator ShowAnim(bool b)
+	IEnumerator ShowAnim(bool show)
 	{
-		if (b) {
+		if (show) {
 			dialog.SetActive(true);
 			fade.SetActive(true);
 			StartCoroutine(animDialog.SCALEIN());

@@ -164,10 +164,10 @@ public class ScoreBoard : MonoBehaviour
 	public void Update()
 	{
 		if (!update && counts != null) {
-			// p and m are the position arguments passed to UpdateNumsPosition for the row. Each
+			// space and align are the arguments passed to UpdateNumsPosition for the row. Each
 			// branch sets them for its own number style.
-			int p = -1;
-			int m = 1;
+			int space = -1;
+			int align = 1;
 			// Shown or hidden here again because SetBoard forces newrecord and worklv on.
 			newrecord.SetActive(isNew);
 			bonus.SetActive(!isNormal);
@@ -179,38 +179,38 @@ public class ScoreBoard : MonoBehaviour
 					if (i <= 3) {
 						// Ÿ¡ÌØ«éÈÌÅè®¶ÁÏX o[,G,TtBC,XsNg[}P
 						Utility.UpdateNumsDigitS(ref nums[i], counts[i], DIGITS[i], 3);
-						p = -2;
-						m = 1;
+						space = -2;
+						align = 1;
 					} else if (i <= 5) {
 						// [³,Ê,ÊXJA,XubgÝæãsN\,yÝæãsNZ
 						Utility.UpdateNumsDigitS(ref nums[i], counts[i], DIGITS[i], 3); // goldtXg[ðjü
-						p = -2;
-						m = 1;
+						space = -2;
+						align = 1;
 					} else if (i == 6) {
 						// XRA
 						Utility.UpdateNumsDigitL(ref nums[i], counts[i], DIGITS[i], -1); // goldtXg[ðjü
-						p = -1;
-						m = 1;
+						space = -1;
+						align = 1;
 					} else if (i == 7) {
 						// ¢L^XRA
 						Utility.UpdateNumsDigitXS(ref nums[i], counts[i], DIGITS[i], -1, Consts.NumColor.BRIGHTYELLOW);
 						nums[i][0].SetSPlus(Consts.NumColor.BRIGHTYELLOW);
-						p = -2;
-						m = 1;
+						space = -2;
+						align = 1;
 
 					} else if (i == 8) {
 						// fü(É¿ÅÁÝ)
 						Utility.UpdateNumsDigitM(ref nums[i], counts[i], DIGITS[i], -1);
-						p = -1;
-						m = -1;
+						space = -1;
+						align = -1;
 					} else if (i == 9) {
 						// ÁêXRA
 						Utility.UpdateNumsDigitXS(ref nums[i], counts[i], DIGITS[i], -1, Consts.NumColor.LIME);
 						nums[i][0].SetSPlus(Consts.NumColor.LIME);
-						p = -2;
-						m = 1;
+						space = -2;
+						align = 1;
 					}
-					Utility.UpdateNumsPosition(ref nums[i], ref numViews[i], false, 0, p, m);
+					Utility.UpdateNumsPosition(ref nums[i], ref numViews[i], false, 0, space, align);
 				}
 			}
 			update = true;

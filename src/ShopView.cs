@@ -26,7 +26,7 @@ public class ShopView : MonoBehaviour
 	/// </summary>
 	public void ResizeScrollPanel(UIRootScale rootScale)
 	{
-		Vector3 tmpScale = Vector3.zero;
+		Vector3 position = Vector3.zero;
 		float offsetV = rootScale.offset;
 		float offsetV_2 = rootScale.offset / 2f;
 		float offsetV_4 = rootScale.offset / 4f;
@@ -35,33 +35,33 @@ public class ShopView : MonoBehaviour
 		float height = 0f;
 
 		for (int i = 0; i < fObjects.Length; i++) {
-			tmpScale = fObjects[i].transform.localPosition;
-			tmpScale.y += offsetV;
-			fObjects[i].transform.localPosition = tmpScale;
+			position = fObjects[i].transform.localPosition;
+			position.y += offsetV;
+			fObjects[i].transform.localPosition = position;
 		}
 		
 		for (int i = 0; i < hObjects.Length; i++) {
-			tmpScale = hObjects[i].transform.localPosition;
-			tmpScale.y += offsetV_2;
-			hObjects[i].transform.localPosition = tmpScale;
+			position = hObjects[i].transform.localPosition;
+			position.y += offsetV_2;
+			hObjects[i].transform.localPosition = position;
 		}
 		
 		for (int i = 0; i < hObjects2.Length; i++) {
-			tmpScale = hObjects2[i].transform.localPosition;
-			tmpScale.y -= offsetV_2;
-			hObjects2[i].transform.localPosition = tmpScale;
+			position = hObjects2[i].transform.localPosition;
+			position.y -= offsetV_2;
+			hObjects2[i].transform.localPosition = position;
 		}
 		
 		for (int i = 0; i < qObjects.Length; i++) {
-			tmpScale = qObjects[i].transform.localPosition;
-			tmpScale.y += offsetV_4;
-			qObjects[i].transform.localPosition = tmpScale;
+			position = qObjects[i].transform.localPosition;
+			position.y += offsetV_4;
+			qObjects[i].transform.localPosition = position;
 		}
 		
 		for (int i = 0; i < qObjects2.Length; i++) {
-			tmpScale = qObjects2[i].transform.localPosition;
-			tmpScale.y -= offsetV_4;
-			qObjects2[i].transform.localPosition = tmpScale;
+			position = qObjects2[i].transform.localPosition;
+			position.y -= offsetV_4;
+			qObjects2[i].transform.localPosition = position;
 		}
 	
 		for (int i = 0; i < sprites.Length; i++) {

@@ -74,13 +74,13 @@ public class StageCell : MonoBehaviour, IButtonConfig {
 	/// next frame.
 	/// </summary>
 	public static GameObject Instantiate(GameObject parent, int hash, Consts.StageBGType type,
-			int i, int max, int star, int need, bool stage)
+			int page, int max, int star, int need, bool stage)
 	{
 		GameObject gameObject = (GameObject)GameObject.Instantiate(Resources.Load("StageCell"));
     	StageCell cell = gameObject.GetComponent<StageCell>();
     	cell.parent = parent.transform;
     	cell.hash = hash;
-    	cell.mapNO = i;
+    	cell.mapNO = page;
     	cell.mapMAX = max;
     	cell.type = type;
     	cell.star = star;
@@ -230,9 +230,9 @@ public class StageCell : MonoBehaviour, IButtonConfig {
 		}
 	}
 
-	public	void SetGateNum(int s, int n, bool st) {
+	public	void SetGateNum(int star, int need, bool stage) {
 		if (gate != null) {
-			gate.SetGateNum(s, n, st);
+			gate.SetGateNum(star, need, stage);
 		}
 	}
 	

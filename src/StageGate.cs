@@ -170,12 +170,12 @@ public class StageGate : MonoBehaviour, IButtonConfig {
 		
 		mission = i;
 		
-		bool active = false;
+		bool unlocked = false;
 		if (Utility.Has(hash, mission) == true) {
-			active = true;
+			unlocked = true;
 		}
 
-    	SetActive(!active);
+    	SetActive(!unlocked);
 	}
 	
 	public	bool IsActive() {

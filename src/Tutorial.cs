@@ -182,17 +182,17 @@ public class Tutorial : MonoBehaviour
 			foreach(Dictionary<string, object> tutorial in data){
 
 				tutorial.TryGetValue("id", out strId);
-				int iid = Convert.ToInt32(strId);
+				int tutorialId = Convert.ToInt32(strId);
 
-				if(max < iid + 1){
-					max = iid + 1;
+				if(max < tutorialId + 1){
+					max = tutorialId + 1;
 				}
 				// A new id is appended only when it equals the current count, which is why the ids
 				// must be contiguous and start at 0.
-				if(pageMax.Count <= iid){
+				if(pageMax.Count <= tutorialId){
 					pageMax.Add(1);
 				}else{
-					pageMax[iid]++;
+					pageMax[tutorialId]++;
 				}
 			}
 			// The field max counts distinct ids. The local max above it is the highest id plus 1,
@@ -205,22 +205,22 @@ public class Tutorial : MonoBehaviour
 				tutorials[i] = new TutorialData[pageMax[i]];
 			}
 
-			int count = -99;
+			int currentId = -99;
 			int pageCount = 0;
 
 			foreach(Dictionary<string, object> tutorial in data){
 
 				object id = -99;
 				tutorial.TryGetValue("id", out id);
-				int did = Convert.ToInt32(id);
+				int tutorialId = Convert.ToInt32(id);
 
 				// A change of id restarts the page index, so each page lands at its row order
 				// within its id.
-				if(count != did){
-					count = did;
+				if(currentId != tutorialId){
+					currentId = tutorialId;
 					pageCount = 0;
 				}
-				tutorials[count][pageCount] = new TutorialData(tutorial);
+				tutorials[currentId][pageCount] = new TutorialData(tutorial);
 				pageCount++;
 			}
 		}

@@ -58,8 +58,7 @@ public class VersionUpBonus : MonoBehaviour, IButtonConfig
 	// Use this for initialization
 	public void Start()
 	{
-		int i = 0;
-		i = types.Length;
+		int i = types.Length;
 		buttons = new Button[i];
 		for (int idx=0; idx<i; idx++) {
 			GameObject button = Button.Instantiate(this, buttonView, depth);
@@ -132,9 +131,9 @@ public class VersionUpBonus : MonoBehaviour, IButtonConfig
 		numUpdate = 1;
 	}
 
-	public void Show(bool b)
+	public void Show(bool show)
 	{
-		StartCoroutine(ShowAnim(b));
+		StartCoroutine(ShowAnim(show));
 	}
 
 	public bool IsShow()
@@ -154,9 +153,9 @@ public class VersionUpBonus : MonoBehaviour, IButtonConfig
 	/// Both branches wait 0.2 s. When closing, the objects are deactivated only after that wait, so
 	/// the out-animations have time to play.
 	/// </summary>
-	IEnumerator ShowAnim(bool b)
+	IEnumerator ShowAnim(bool show)
 	{
-		if (b) {
+		if (show) {
 			dialog.SetActive(true);
 			fade.SetActive(true);
 			StartCoroutine(animDialog.SCALEIN());
