@@ -28,7 +28,7 @@ namespace Consts
 	public enum BoxMove { UNDER = 1 }
 
 	// 22 values: buttons[], btnViews[] and Define.BUTTON_COUNTS are indexed by them. 18..20 are the
-	// power-up kit rows (ButtonObject(18 + PowerUpType, rank)); 5 is the option page row (GM9).
+	// power-up kit rows (ButtonObject(18 + PowerUpType, rank)); 5 is the option page row.
 	public enum ButtonCategory
 	{
 		MISSION_PAGE, MISSION_WORK, QUAVOLIX_ICON, ENDLESS_BONUS, GAME, OPTION_PAGE, TITLE, RESULT,
