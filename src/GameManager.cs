@@ -294,7 +294,7 @@ public partial class GameManager : MonoBehaviour , IButtonConfig, IEventConfig {
 	private int adInterstitialLastShowTime;
 	private bool adInterstitialIsInitialized;
 	private Coroutine adInterstitialLoading;
-	private static Comparison<VirtualCurrencyPack> vq;
+	private static Comparison<VirtualCurrencyPack> currencyPackComparison;
 	/// <summary>
 	/// The starting trade multiplier is 1.
 	/// </summary>
@@ -418,8 +418,8 @@ public partial class GameManager : MonoBehaviour , IButtonConfig, IEventConfig {
 			}
 			
 			// Delete the old data from the stack
-			var dt = Time.realtimeSinceStartup;
-			tapstack.RemoveAll( t => (dt - t.time) > Define.TAPSTACK_ENABLE_TIME);
+			var now = Time.realtimeSinceStartup;
+			tapstack.RemoveAll( t => (now - t.time) > Define.TAPSTACK_ENABLE_TIME);
 		}
 		
 		switch(sequence){
@@ -696,8 +696,7 @@ public partial class GameManager : MonoBehaviour , IButtonConfig, IEventConfig {
 					case Consts.GameSequence.GAMERESULTWAIT:
 						// On the result screen the back key acts only when the first result button
 						// is the title button. Otherwise it is ignored.
-						int i = (int)Consts.ButtonCategory.RESULT;
-						if(ButtonObject(i, 0).type == Consts.ButtonType.GAME_TITLE){
+						if(ButtonObject(Consts.ButtonCategory.RESULT, 0).type == Consts.ButtonType.GAME_TITLE){
 							OnRelease (Consts.ButtonCategory.RESULT, Consts.ButtonType.GAME_TITLE);
 						}
 						break;
