@@ -37,10 +37,10 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig
         yield return null;
         // Localization must be loaded before any language is chosen, because it sets
         // localizationHasBeenSet. The asset is unloaded once it has been parsed.
-        ResourceRequest rr = Resources.LoadAsync<TextAsset>("Localization");
-        yield return rr;
-        Localization.LoadCSV(rr.asset as TextAsset);
-        Resources.UnloadAsset(rr.asset);
+        ResourceRequest localizationRequest = Resources.LoadAsync<TextAsset>("Localization");
+        yield return localizationRequest;
+        Localization.LoadCSV(localizationRequest.asset as TextAsset);
+        Resources.UnloadAsset(localizationRequest.asset);
         Localization.localizationHasBeenSet = true;
 
         string language = EasyStorage.LoadLanguage();
@@ -344,11 +344,11 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig
         max = 31;
         this.nums = new Num[max][];
         this.numsPositions = new Vector3[max];
-        for (int use = 0; use < max; ++use)
+        for (int i = 0; i < max; ++i)
         {
-            Consts.NumCategory category = (Consts.NumCategory)use;
-            this.nums[use] = new Num[Define.NUM_MAX_DIGIT_MAIN[use]];
-            for (int digit = 0; digit < Define.NUM_MAX_DIGIT_MAIN[use]; ++digit)
+            Consts.NumCategory category = (Consts.NumCategory)i;
+            this.nums[i] = new Num[Define.NUM_MAX_DIGIT_MAIN[i]];
+            for (int digit = 0; digit < Define.NUM_MAX_DIGIT_MAIN[i]; ++digit)
             {
                 int depth = 110;
                 switch (category)
@@ -401,14 +401,14 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig
                         depth = 101;
                         break;
                 }
-                GameObject numObject = Num.Instantiate(this.numsViews[use], depth);
+                GameObject numObject = Num.Instantiate(this.numsViews[i], depth);
                 Num num = numObject.GetComponentInChildren<Num>();
-                this.nums[use][digit] = num;
+                this.nums[i][digit] = num;
             }
-            this.numsPositions[use] = this.numsViews[use].transform.localPosition;
+            this.numsPositions[i] = this.numsViews[i].transform.localPosition;
             // Yields after categories 0, 10, 20 and 30, so building the 31 digit groups is spread
             // over four extra frames.
-            if (use % 10 == 0)
+            if (i % 10 == 0)
             {
                 yield return null;
             }
@@ -745,14 +745,14 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig
         // wait for SDK ready
         FB.Init(null, null, null);
         InitAdfurikunUtility();
-        float st = Time.realtimeSinceStartup;
+        float startTime = Time.realtimeSinceStartup;
         // This waits only while neither SDK is ready, so it stops as soon as one of them is. The
         // 1.0 s cap means start-up carries on even if both are still offline, so later code has to
         // cope with an unconnected Tapjoy or an uninitialised FB.
         while (!Tapjoy.IsConnected && !FB.IsInitialized)
         {
             // This compares real time, so the 1 s cap still holds when timeScale is zero.
-            if(Time.realtimeSinceStartup - st >= 1.0f) break;
+            if(Time.realtimeSinceStartup - startTime >= 1.0f) break;
             yield return new WaitForSeconds(0.1f);
         }
         Debug.Log("Soomla initialized.");
