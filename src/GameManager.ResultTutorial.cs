@@ -233,8 +233,8 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig
             }
         }
 
-        int rand = GetHintId();
-        string hint = hints[rand].text;
+        int hintId = GetHintId();
+        string hint = hints[hintId].text;
         // The index passed is Length - 1, which is used as the upper bound of the random pick.
         AutomataStatus status = statuslist[Utility.Random0ToN(statuslist.Length - 1)];
 
