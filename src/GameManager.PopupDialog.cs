@@ -411,13 +411,13 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 		}
 
 		//ボタン
-		int category = p_category == Consts.PopupCategory.OPTION ? (int)Consts.ButtonCategory.OPTION_PAGE : -1;
-		if(ButtonSize(category) > 2)
+		int buttonCategory = p_category == Consts.PopupCategory.OPTION ? (int)Consts.ButtonCategory.OPTION_PAGE : -1;
+		if(ButtonSize(buttonCategory) > 2)
 		{
 				bool isPrev	= p_category == Consts.PopupCategory.STAGE ? true : PopupObject(p_category).HasPrev();
 				bool isNext	= p_category == Consts.PopupCategory.STAGE ? true : PopupObject(p_category).HasNext();
-				buttons[category][1].gameObject.SetActive( isPrev );
-				buttons[category][2].gameObject.SetActive( isNext );
+				buttons[buttonCategory][1].gameObject.SetActive( isPrev );
+				buttons[buttonCategory][2].gameObject.SetActive( isNext );
 		}
 
 		if(p_category == Consts.PopupCategory.OPTION)
@@ -534,9 +534,9 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 	private bool CanShowWorkExitDialog(bool isPaused)
 	{
 		bool usesOnetimeItem	= UseOnetimeItem();
-		// Any bought gem count or a selected one-time item means leaving the stage would lose
+		// Any collected gem or a selected one-time item means leaving the stage would lose
 		// something, so the confirm dialog is shown.
-		int buyingNum	= countRUBY + countEMERALD + countSAPPHIRE + countORICHALCUM;
+		int gemCount	= countRUBY + countEMERALD + countSAPPHIRE + countORICHALCUM;
 		//ストーリーモード
 		if(IsGameModeNormal())
 		{
@@ -545,7 +545,7 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 				return false;
 			
 			//アイテムを使っている或は、1回以上触った
-			if(buyingNum > 0 || usesOnetimeItem)
+			if(gemCount > 0 || usesOnetimeItem)
 				return true;
 		}
 		else
@@ -610,7 +610,7 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 		{
 			// The toggle at position i is bound to the item ONETIME_USED[i], not onetimeItems[i];
 			// the two orders may differ.
-			int onetimeArrayNo	= (int)Define.ONETIME_USED[i];
+			int onetimeArrayNo	= Define.ONETIME_USED[i];
 			OnetimeItem	onetime			= onetimeItems[onetimeArrayNo];
 
 			onetime.SetSelected(false);
