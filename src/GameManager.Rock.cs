@@ -19,10 +19,10 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 				rocks[x, y].position = position;
 				// CreateRockType sets this out flag to false only when a UNIQUE roll picks no
 				// type. The rock then falls back to JEWEL ORE.
-				bool isJEWEL = true;
+				bool typeFound = true;
 				Consts.RockCategory category = CreateRockCategory (x, y);
-				Consts.RockType type = CreateRockType (x, y, category, out isJEWEL);
-				if (!isJEWEL) {
+				Consts.RockType type = CreateRockType (x, y, category, out typeFound);
+				if (!typeFound) {
 					category = Consts.RockCategory.JEWEL;
 					type = Consts.RockType.ORE;
 				}
@@ -83,7 +83,7 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 		Consts.RockCategory category = Consts.RockCategory.EMPTY;
 		int per;
 		bool decide = false;
-		Consts.RockCategory[] ROCK_TYPE = {
+		Consts.RockCategory[] CATEGORIES = {
 			Consts.RockCategory.DEATH,
 			Consts.RockCategory.UNIQUE,
 			Consts.RockCategory.OTHER,
@@ -93,9 +93,9 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 		// become 10, 30, 60 and 100, and a roll of 35 picks OTHER (index 2), the first bound it is
 		// below.
 		int total = 0;
-		int[] hits = new int[ROCK_TYPE.Length];
-		for (int i = 0; i < ROCK_TYPE.Length; i ++) {
-			hits[i] = RockCategoryIncidence (ROCK_TYPE[i]);
+		int[] hits = new int[CATEGORIES.Length];
+		for (int i = 0; i < CATEGORIES.Length; i ++) {
+			hits[i] = RockCategoryIncidence (CATEGORIES[i]);
 			total += hits[i];
 			if (i > 0) {
 				hits[i] += hits[i - 1];
@@ -107,7 +107,7 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 			// covers a total of 0.
 			if (i == hits.Length - 1) {
 				if (per < hits[i]) {
-					category = ROCK_TYPE[i];
+					category = CATEGORIES[i];
 				}
 				else {
 					category = Consts.RockCategory.JEWEL;
@@ -115,7 +115,7 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 			}
 			else {
 				if (per < hits[i]) {
-					category = ROCK_TYPE[i];
+					category = CATEGORIES[i];
 					break;
 				}
 			}
@@ -237,36 +237,36 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 					}
 					if (type == Consts.RockType.GEM) {
 						type = Consts.RockType.RUBY;
-						Consts.RockType[] ROCK_TYPE2 = {
+						Consts.RockType[] GEM_TYPES = {
 							Consts.RockType.RUBY,
 							Consts.RockType.EMERALD,
 							Consts.RockType.SAPPHIRE,
 							Consts.RockType.ORICHALCUM
 						};
 						total = 0;
-						int[] hits2 = new int[ROCK_TYPE2.Length];
-						for (int i = 0; i < ROCK_TYPE2.Length; i ++) {
-							hits2[i] = RockTypeIncidence (ROCK_TYPE2[i]);
-							total += hits2[i];
+						int[] gemHits = new int[GEM_TYPES.Length];
+						for (int i = 0; i < GEM_TYPES.Length; i ++) {
+							gemHits[i] = RockTypeIncidence (GEM_TYPES[i]);
+							total += gemHits[i];
 							if (i > 0) {
-								hits2[i] += hits2[i - 1];
+								gemHits[i] += gemHits[i - 1];
 							}
 						}
 						per = Utility.Random0ToN (total);
-						for (int j = 0; j < hits2.Length; j ++) {
+						for (int j = 0; j < gemHits.Length; j ++) {
 							// If no gem weight catches the roll, which includes the case where
 							// every gem is disabled, the rock falls back to ORE rather than a gem.
-							if (j == hits2.Length - 1) {
-								if (per < hits2[j]) {
-									type = ROCK_TYPE2[j];
+							if (j == gemHits.Length - 1) {
+								if (per < gemHits[j]) {
+									type = GEM_TYPES[j];
 								}
 								else {
 									type = Consts.RockType.ORE;
 								}
 							}
 							else {
-								if (per < hits2[j]) {
-									type = ROCK_TYPE2[j];
+								if (per < gemHits[j]) {
+									type = GEM_TYPES[j];
 									break;
 								}
 							}
@@ -277,24 +277,24 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 			}
 		case Consts.RockCategory.DEATH:
 			{
-				Consts.RockType[] ROCK_TYPE3 = {
+				Consts.RockType[] DEATH_TYPES = {
 					Consts.RockType.WATER,
 					Consts.RockType.UNBREAK
 				};
 				total = 0;
-				int[] hits3 = new int[ROCK_TYPE3.Length];
-				for (int k = 0; k < ROCK_TYPE3.Length; k ++) {
-					hits3[k] = RockTypeIncidence (ROCK_TYPE3[k]);
-					total += hits3[k];
+				int[] hits = new int[DEATH_TYPES.Length];
+				for (int k = 0; k < DEATH_TYPES.Length; k ++) {
+					hits[k] = RockTypeIncidence (DEATH_TYPES[k]);
+					total += hits[k];
 					if (k > 0) {
-						hits3[k] += hits3[k - 1];
+						hits[k] += hits[k - 1];
 					}
 				}
 				type = Consts.RockType.EMPTY;
 				per = Utility.Random0ToN (total);
-				for (int l = 0; l < hits3.Length; l ++) {
-					if (per < hits3[l]) {
-						type = ROCK_TYPE3[l];
+				for (int l = 0; l < hits.Length; l ++) {
+					if (per < hits[l]) {
+						type = DEATH_TYPES[l];
 						break;
 					}
 				}
@@ -306,25 +306,25 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 			}
 		case Consts.RockCategory.UNIQUE:
 			{
-				Consts.RockType[] ROCK_TYPE4 = {
+				Consts.RockType[] UNIQUE_TYPES = {
 					Consts.RockType.SPECIAL,
 					Consts.RockType.MIRACLE,
 					Consts.RockType.ALCHEMIST
 				};
 				total = 0;
-				int[] hits4 = new int[ROCK_TYPE4.Length];
-				for (int m = 0; m < ROCK_TYPE4.Length; m ++) {
-					hits4[m] = RockTypeIncidence (ROCK_TYPE4[m]);
-					total += hits4[m];
+				int[] hits = new int[UNIQUE_TYPES.Length];
+				for (int m = 0; m < UNIQUE_TYPES.Length; m ++) {
+					hits[m] = RockTypeIncidence (UNIQUE_TYPES[m]);
+					total += hits[m];
 					if (m > 0) {
-						hits4[m] += hits4[m - 1];
+						hits[m] += hits[m - 1];
 					}
 				}
 				type = Consts.RockType.EMPTY;
 				per = Utility.Random0ToN (total);
-				for (int n = 0; n < hits4.Length; n ++) {
-					if (per < hits4[n]) {
-						type = ROCK_TYPE4[n];
+				for (int n = 0; n < hits.Length; n ++) {
+					if (per < hits[n]) {
+						type = UNIQUE_TYPES[n];
 						break;
 					}
 				}
@@ -337,7 +337,7 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 			}
 		case Consts.RockCategory.OTHER:
 			{
-				Consts.RockType[] ROCK_TYPE5 = {
+				Consts.RockType[] OTHER_TYPES = {
 					Consts.RockType.DROP,
 					Consts.RockType.REVERSE,
 					Consts.RockType.ANTIGRAV,
@@ -346,28 +346,28 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 					Consts.RockType.GYRATE
 				};
 				total = 0;
-				int[] hits5 = new int[ROCK_TYPE5.Length];
-				for (int i = 0; i < ROCK_TYPE5.Length; i ++) {
-					hits5[i] = RockTypeIncidence (ROCK_TYPE5[i]);
-					total += hits5[i];
+				int[] hits = new int[OTHER_TYPES.Length];
+				for (int i = 0; i < OTHER_TYPES.Length; i ++) {
+					hits[i] = RockTypeIncidence (OTHER_TYPES[i]);
+					total += hits[i];
 					if (i > 0) {
-						hits5[i] += hits5[i - 1];
+						hits[i] += hits[i - 1];
 					}
 				}
 				per = Utility.Random0ToN (total);
-				for (int j = 0; j < hits5.Length; j ++) {
-					if (j == hits5.Length - 1) {
-						if (per < hits5[j]) {
-							type = ROCK_TYPE5[j];
+				for (int j = 0; j < hits.Length; j ++) {
+					if (j == hits.Length - 1) {
+						if (per < hits[j]) {
+							type = OTHER_TYPES[j];
 						}
 						else {
 							// A roll past every OTHER weight falls back to DROP.
-							type = ROCK_TYPE5[0];
+							type = OTHER_TYPES[0];
 						}
 					}
 					else {
-						if (per < hits5[j]) {
-							type = ROCK_TYPE5[j];
+						if (per < hits[j]) {
+							type = OTHER_TYPES[j];
 							break;
 						}
 					}
@@ -783,8 +783,7 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 		if (gamemode != Consts.GameMode.NORMAL) {
 			return false;
 		}
-		bool n11 = false;
-		return n11;
+		return false;
 	}
 
 	RockFix CheckRockFix (int x, int mineY) {
@@ -814,27 +813,27 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 	}
 
 	bool IsBurstQuavolix (Consts.RockType type) {
-		bool n2 = false;
+		bool isBurst = false;
 		switch (type) {
 		case Consts.RockType.SPECIAL:
 		case Consts.RockType.MIRACLE:
-			n2 = true;
+			isBurst = true;
 			break;
 		}
-		return n2;
+		return isBurst;
 	}
 
 	bool IsRotationQuavolix (Consts.RockType type) {
-		bool n2 = false;
+		bool isRotation = false;
 		switch (type) {
 		case Consts.RockType.REVERSE:
 		case Consts.RockType.ANTIGRAV:
 		case Consts.RockType.GYRATE:
 		case Consts.RockType.PANIC:
-			n2 = true;
+			isRotation = true;
 			break;
 		}
-		return n2;
+		return isRotation;
 	}
 
 	bool CheckPandoraBox (Consts.RockCategory category, Consts.RockType type) {
@@ -901,7 +900,7 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 			countUpdateNums = 0;
 			return;
 		}
-		int n = 1;
+		int n = (int)Consts.NumCategory.DOLLAR;
 		if (Utility.IsActiveNums (nums[n])) {
 			long finalScore = GetFinalScore ();
 			Utility.UpdateNumsDigitS (ref nums[n], finalScore, Define.NUM_MAX_DIGIT_MAIN[n], 1, Consts.NumColor.WHITE);
@@ -919,19 +918,19 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 			Utility.UpdateNumsDigitS (ref nums[n], depthDEC, Define.NUM_MAX_DIGIT_MAIN[n], 1, Consts.NumColor.WHITE);
 			Utility.UpdateNumsPosition (ref nums[n], ref numsViews[n], false, 0, -2);
 		}
-		n = 13;
+		n = (int)Consts.NumCategory.BATTERY_COUNT;
 		if (Utility.IsActiveNums (nums[n])) {
 			int count = battery.count;
 			Utility.UpdateNumsDigitS (ref nums[n], count, Define.NUM_MAX_DIGIT_MAIN[n], 1, Consts.NumColor.WHITE);
 			Utility.UpdateNumsPosition (ref nums[n], ref numsViews[n], false, 0, -2);
 		}
-		n = 14;
+		n = (int)Consts.NumCategory.BATTERY_MAXCOUNT;
 		if (Utility.IsActiveNums (nums[n])) {
 			int max = (int)GetBatteryMax ();
 			Utility.UpdateNumsDigitS (ref nums[n], max, Define.NUM_MAX_DIGIT_MAIN[n], 1, Consts.NumColor.WHITE);
 			Utility.UpdateNumsPosition (ref nums[n], ref numsViews[n], false, 0, -2);
 		}
-		n = 22;
+		n = (int)Consts.NumCategory.MISSION_NUMBER;
 		if (Utility.IsActiveNums (nums[n])) {
 			int remain = gaugeMission.max - gaugeMission.count;
 			Utility.UpdateNumsDigitM (ref nums[n], remain, Define.NUM_MAX_DIGIT_MAIN[n], -1, Consts.NumColor.WHITE);
@@ -951,10 +950,10 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 			Consts.NumColor.YELLOW
 		};
 		int[] GEM_NUMS = {
-			3,
-			4,
-			5,
-			10
+			(int)Consts.NumCategory.GEM_A,
+			(int)Consts.NumCategory.GEM_B,
+			(int)Consts.NumCategory.GEM_C,
+			(int)Consts.NumCategory.GEM_H
 		};
 		int[] countGEMS = {
 			countRUBY,
@@ -984,19 +983,19 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 				Utility.UpdateNumsPosition (ref nums[n], ref numsViews[n], false, 0, -2);
 			}
 		}
-		n = 15;
+		n = (int)Consts.NumCategory.STATUS_POWER;
 		if (Utility.IsActiveNums (nums[n])) {
 			int power = GetPower (false);
 			Utility.UpdateNumsDigitXS (ref nums[n], power, Define.NUM_MAX_DIGIT_MAIN[n], 1, Consts.NumColor.WHITE);
 			Utility.UpdateNumsPosition (ref nums[n], ref numsViews[n], false, 0, -2);
 		}
-		n = 16;
+		n = (int)Consts.NumCategory.STATUS_BATTERY;
 		if (Utility.IsActiveNums (nums[n])) {
-			int max2 = (int)GetBatteryMax ();
-			Utility.UpdateNumsDigitXS (ref nums[n], max2, Define.NUM_MAX_DIGIT_MAIN[n], 1, Consts.NumColor.WHITE);
+			int max = (int)GetBatteryMax ();
+			Utility.UpdateNumsDigitXS (ref nums[n], max, Define.NUM_MAX_DIGIT_MAIN[n], 1, Consts.NumColor.WHITE);
 			Utility.UpdateNumsPosition (ref nums[n], ref numsViews[n], false, 0, -2);
 		}
-		n = 17;
+		n = (int)Consts.NumCategory.STATUS_ALCHEMY;
 		if (Utility.IsActiveNums (nums[n])) {
 			int alchemy = GetAlchemy (false, false, false, false, -1);
 			Utility.UpdateNumsDigitXS (ref nums[n], alchemy, Define.NUM_MAX_DIGIT_MAIN[n], 1, Consts.NumColor.WHITE);
