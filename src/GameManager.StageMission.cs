@@ -379,7 +379,6 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 	private void UpdateMission()
 	{
 		if (ViewObject(Consts.ViewCategory.FIXED_INFO_BOTTOM).activeSelf) {
-			float t = gaugeMission.amount;
 			gaugeMission.Current(GetMissionParam(missionNo));
 		}
 	}
@@ -397,22 +396,22 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 		if (!finishStageLoad) {
 			return;
 		}
-		int m = storage.LoadMissionSize();
+		int missionSize = storage.LoadMissionSize();
 		for (int i = 0; i < stagecellLists.Length; i++) {
 			if (storage.LoadUnlockGate(i)) {
 				for (int j = 0; j < stagecellLists[i].stageLength; j++) {
 					int level = stagecellLists[i].level(j);
 					// A stage is playable if it is at or below the saved mission progress and
 					// inside missionMax.
-					bool u = (level <= m && level < missionMax);
+					bool playable = (level <= missionSize && level < missionMax);
 					int nextMission = storage.LoadNextMission();
-					int rt = storageM.LoadRate(level);
-					stagecellLists[i].UpdateStageSelect(j, u, rt);
-					bool s = stagecellLists[i].isSelected(j);
+					int rate = storageM.LoadRate(level);
+					stagecellLists[i].UpdateStageSelect(j, playable, rate);
+					bool selected = stagecellLists[i].isSelected(j);
 					if (sequence == Consts.GameSequence.STAGEWAIT) {
 						// Selecting a stage only starts it while waiting on stage select and when
 						// no next-mission notice is still pending (-1).
-						if (nextMission == -1 && s) {
+						if (nextMission == -1 && selected) {
 							setMission(level);
 							sequence = Consts.GameSequence.STAGEINFOIN;
 						}
@@ -428,11 +427,11 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 				if (stagecellLists[i].isGateSelected()) {
 					// A locked gate is opened right away when IsUnlockGate returns 0. Any other
 					// value is the reason passed to the gate dialog.
-					int g = IsUnlockGate(i);
-					if (g == 0) {
+					int reason = IsUnlockGate(i);
+					if (reason == 0) {
 						StartCoroutine(UnlockGate(i));
 					} else {
-						ShowGateDialog(i, g);
+						ShowGateDialog(i, reason);
 					}
 				}
 			}
@@ -460,13 +459,13 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 	/// <param name="isNext"></param>
 	private void MovePage(bool isNext)
 	{
-		int p = storage.LoadLastPage() + (isNext ? 1 : -1);
+		int page = storage.LoadLastPage() + (isNext ? 1 : -1);
 		// Paging stops at either end without a sound.
-		if (p < 0 || p >= pagelights.Length) {
+		if (page < 0 || page >= pagelights.Length) {
 			return;
 		}
 		manageSound.PlayPaperIN();
-		MovePage(p);
+		MovePage(page);
 	}
 	/// <summary>
 	/// ページライト初期化
@@ -487,13 +486,13 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 	/// </summary>
 	private void SetCenterOn()
 	{
-		int m = stagecellLists.Length - 1;
+		int lastPage = stagecellLists.Length - 1;
 		int page = storage.LoadLastPage();
 		// A saved page past the last list is clamped and saved again. A negative result (no lists)
 		// skips centring.
-		if (m < page) {
-			page = m;
-			storage.SaveLastPage(m);
+		if (lastPage < page) {
+			page = lastPage;
+			storage.SaveLastPage(lastPage);
 		}
 		if (page >= 0) {
 			stageCenterOnChilden.CenterOn(stagecellLists[page].transform);
@@ -507,12 +506,12 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 	/// </summary>
 	public void OnStageCellCenter(GameObject obj)
 	{
-		StageCell obj2 = obj.GetComponent<StageCell>();
-		if (obj2 == null) {
+		StageCell cell = obj.GetComponent<StageCell>();
+		if (cell == null) {
 			return;
 		}
 		if (sequence == Consts.GameSequence.STAGEWAIT) {
-			storage.SaveLastPage(obj2.page);
+			storage.SaveLastPage(cell.page);
 			UpdatePageLight();
 			UpdatePageButton();
 		}
@@ -538,11 +537,11 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 		if (stagecellLists == null) {
 			return;
 		}
-		int m = storage.LoadLastPage();
-		int n = stagecellLists.Length - 1;
+		int page = storage.LoadLastPage();
+		int lastPage = stagecellLists.Length - 1;
 		int c = (int)Consts.ButtonCategory.PAGE;
-		ButtonObject(c, (int)Consts.PageButtonItem.PREV).SetActive((m > 0));
-		ButtonObject(c, (int)Consts.PageButtonItem.NEXT).SetActive((m < n));
+		ButtonObject(c, (int)Consts.PageButtonItem.PREV).SetActive((page > 0));
+		ButtonObject(c, (int)Consts.PageButtonItem.NEXT).SetActive((page < lastPage));
 	}
 	/// <summary>
 	/// ステージページを更新する
@@ -553,11 +552,11 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 		// record it as the next-mission notice.
 		if ((missionNo + 1) % Define.STAGE_COUNT == 0) {
 			PopupObject(Consts.PopupCategory.STAGE).SetNextLastPage();
-			int l = storage.LoadLastPage() + 1;
-			if (l < missions.Length) {
-				storage.SaveLastPage(l);
+			int nextPage = storage.LoadLastPage() + 1;
+			if (nextPage < missions.Length) {
+				storage.SaveLastPage(nextPage);
 				if (IsGameModeNormal()) {
-					storage.SaveNextMission(l);
+					storage.SaveNextMission(nextPage);
 				}
 				UpdatePageLight();
 				UpdatePageButton();
@@ -896,19 +895,19 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 				break;
 			}
 			case 2: {
-				int l = storage.LoadClearStage();
-				int m = storage.LoadMissionSize();
+				int clearStage = storage.LoadClearStage();
+				int missionSize = storage.LoadMissionSize();
 				// Unlock notices are handled only when progress has gone past the last processed
 				// clear, and that progress is saved first so each notice appears once.
-				if (l >= m) {
+				if (clearStage >= missionSize) {
 					return;
 				}
-				storage.SaveClearStage(m);
+				storage.SaveClearStage(missionSize);
 				bool isShow = false;
-				foreach (Unlock u in unlocks) {
-					if (u.lv == m) {
+				foreach (Unlock unlock in unlocks) {
+					if (unlock.lv == missionSize) {
 						string title = Utility.LocalizeText("DIALOG-INFORMATION-TITLE");
-						ShowInformationDialog(title, u.message);
+						ShowInformationDialog(title, unlock.message);
 						isShow = true;
 						storage.SaveEndlessLV(EndlessMaxLV());
 						break;
@@ -1000,30 +999,30 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 	/// <returns></returns>
 	private bool CheckEquipmentUnlock()
 	{
-		int c = 0;
+		int count = 0;
 		lock (this) {
 			int version = storage.LoadUnlockItem();
 			for (int i = 0; i < cellLists[(int)Consts.ShopScrollType.EQUIP].Length; i++) {
 				// Items newer than the stored unlock version and items already unlocked are
 				// skipped.
-				if (cellLists[0][i].shopdata.version > version) {
+				if (cellLists[(int)Consts.ShopScrollType.EQUIP][i].shopdata.version > version) {
 					continue;
 				}
-				if (cellLists[0][i].IsUnlock) {
+				if (cellLists[(int)Consts.ShopScrollType.EQUIP][i].IsUnlock) {
 					continue;
 				}
-				int lv = cellLists[0][i].shopdata.lv;
+				int lv = cellLists[(int)Consts.ShopScrollType.EQUIP][i].shopdata.lv;
 				if (IsUnlock(lv)) {
 					// Level 12 items stay locked while the endless notice has not been shown yet.
 					if (lv == 12 && CheckShowEndless(0)) {
 						continue;
 					}
-					cellLists[0][i].SetUnlock(true);
-					c++;
+					cellLists[(int)Consts.ShopScrollType.EQUIP][i].SetUnlock(true);
+					count++;
 				}
 			}
 		}
-		return (c > 0);
+		return (count > 0);
 	}
 	/// <summary>
 	/// ショップメニュー
