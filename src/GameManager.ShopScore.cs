@@ -27,13 +27,12 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig
             }
             if (useDialog)
             {
-                Shop s = shop;
-                ShopItem item = s.item;
+                ShopItem item = shop.item;
                 int value = item.enchant1.value;
                 int tradeValue = tradeMag * value;
                 
                 string title = Utility.LocalizeText("OPTION-DIALOG-CONFIRM-TITLE");
-                string name = string.Format(s.name, tradeValue);
+                string name = string.Format(shop.name, tradeValue);
                 string text = string.Format(Utility.LocalizeText("SHOP-CONFIRM"), name);
                 messageDialog.SetType(MessageDialog.MessageDialogType.YES_NO, MessageDialog.MessageDialogColor.NORMAL);
                 messageDialog.SetText(text, title);
@@ -97,7 +96,7 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig
             Enchant enchant2 = item.enchant1;
             Consts.ExtraType extra = enchant2.extra;
 
-            int gemcount2 = storage.LoadGem(priceGem);
+            int heldGems = storage.LoadGem(priceGem);
 
             switch (cellCategory)
             {
@@ -109,7 +108,7 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig
                     {
                         if (!storage.LoadHasEquipment(etype))
                         {
-                            if (gemcount2 >= price)
+                            if (heldGems >= price)
                             {
                                 if (priceGem != Consts.RockType.ORICHALCUM)
                                 {
@@ -199,7 +198,7 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig
                         // 交換は1セット分のみ
                         int tradePrice = price * tradeMag;
                         // 持ちコインの判定
-                        if (gemcount2 >= tradePrice)
+                        if (heldGems >= tradePrice)
                         {
                             if (priceGem != Consts.RockType.ORICHALCUM)
                             {
@@ -365,13 +364,13 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig
         statusLVs[1] = storage.LoadPowerUpKitRank(Consts.PowerUpType.BATTERY);
         statusLVs[2] = storage.LoadPowerUpKitRank(Consts.PowerUpType.ALCHEMY);
 
-        bool flag;
+        bool showsBlink;
         int type;
         for (int i = 0; i < 3; i++)
         {
             for (int k = 0; k < 5; k++)
             {
-                flag = true;
+                showsBlink = true;
                 type = 96 + k + i * 5;
                 if (statusLVs[i] != k)
                 {
@@ -384,18 +383,18 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig
                         type += 30;
                         if (k >= 4)
                         {
-                            flag = false;
+                            showsBlink = false;
                         }
                     }
                     
                 }
                 else
                 {
-                    pukBlinks[i].transform.parent = ButtonObject(18 + i, k).transform;
+                    pukBlinks[i].transform.parent = ButtonObject((int)Consts.ButtonCategory.SHOP_STATUS_POWER + i, k).transform;
                     pukBlinks[i].transform.localPosition = Vector3.zero;
                 }
-                ButtonObject(18 + i, k).type = (Consts.ButtonType)type;
-                pukBlinks[i].SetActive(flag);
+                ButtonObject((int)Consts.ButtonCategory.SHOP_STATUS_POWER + i, k).type = (Consts.ButtonType)type;
+                pukBlinks[i].SetActive(showsBlink);
             }
         }
     }
@@ -412,7 +411,7 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig
     }
 
     /* エンチャント計算 */
-    void CalcEnchant(ref int i, Enchant enchant, Consts.EnchantType type)
+    void CalcEnchant(ref int stat, Enchant enchant, Consts.EnchantType type)
     {
         if (enchant.etype != type)
         {
@@ -423,16 +422,16 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig
         switch (enchant.extra)
         {
             case Consts.ExtraType.PLUS:
-                i += value;
+                stat += value;
                 break;
             case Consts.ExtraType.MINUS:
-                i -= value;
+                stat -= value;
                 break;
             case Consts.ExtraType.MULTIPLY:
-                i *= value;
+                stat *= value;
                 break;
             case Consts.ExtraType.FIX:
-                i = value;
+                stat = value;
                 break;
         }
     }
@@ -446,41 +445,34 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig
         }
 
         ShopItem item = currentEquipment.item;
-        Enchant enchant1 = item.enchant1;
-        if (enchant1.etype == etype)
+        if (item.enchant1.etype == etype)
         {
-            Enchant enchant2 = item.enchant1;
-            if (enchant2.extra == extra)
+            if (item.enchant1.extra == extra)
             {
                 return true;
             }
         }
         else
         {
-            Enchant enchant3 = item.enchant2;
-            if (enchant3.etype == etype)
+            if (item.enchant2.etype == etype)
             {
-                Enchant enchant4 = item.enchant2;
-                if (enchant4.extra == extra)
+                if (item.enchant2.extra == extra)
                 {
                     return true;
                 }
             }
             else
             {
-                Enchant enchant5 = item.enchant3;
-                if (enchant5.etype == etype)
+                if (item.enchant3.etype == etype)
                 {
-                    Enchant enchant6 = item.enchant3;
-                    if (enchant6.extra == extra)
+                    if (item.enchant3.extra == extra)
                     {
                         return true;
                     }
                 }
                 else
                 {
-                    Enchant enchant7 = item.enchant4;
-                    if (enchant7.etype == etype)
+                    if (item.enchant4.etype == etype)
                     {
                         if (item.enchant4.extra == extra)
                         {
@@ -499,47 +491,36 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig
         ShopItem item = currentEquipment.item;
         Consts.EnchantType etype = Consts.EnchantType.DEATH;
         Consts.ExtraType extra = Consts.ExtraType.TOUGH;
-        Enchant enchant1 = item.enchant1;
-        if (enchant1.etype == etype)
+        if (item.enchant1.etype == etype)
         {
-            Enchant enchant2 = item.enchant1;
-            if (enchant2.extra == extra)
+            if (item.enchant1.extra == extra)
             {
-                Enchant enchant3 = item.enchant1;
-                return enchant3.value;
+                return item.enchant1.value;
             }
         }
         else
         {
-            Enchant enchant4 = item.enchant2;
-            if (enchant4.etype == etype)
+            if (item.enchant2.etype == etype)
             {
-                Enchant enchant5 = item.enchant2;
-                if (enchant5.extra == extra)
+                if (item.enchant2.extra == extra)
                 {
-                    Enchant enchant6 = item.enchant2;
-                    return enchant6.value;
+                    return item.enchant2.value;
                 }
             }
             else
             {
-                Enchant enchant7 = item.enchant3;
-                if (enchant7.etype == etype)
+                if (item.enchant3.etype == etype)
                 {
-                    Enchant enchant8 = item.enchant3;
-                    if (enchant8.extra == extra)
+                    if (item.enchant3.extra == extra)
                     {
-                        Enchant enchant9 = item.enchant3;
-                        return enchant9.value;
+                        return item.enchant3.value;
                     }
                 }
                 else
                 {
-                    Enchant enchant10 = item.enchant4;
-                    if (enchant10.etype == etype)
+                    if (item.enchant4.etype == etype)
                     {
-                        Enchant enchant11 = item.enchant4;
-                        if (enchant11.extra == extra)
+                        if (item.enchant4.extra == extra)
                         {
                             return item.enchant4.value;
                         }
@@ -808,14 +789,14 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig
     int GetPUKEnchant(Consts.PowerUpType type)
     {
         int index = (int)type;
-        int num = 5 * index;
-        int num2 = statusLVs[index] - 1;
-        int num3 = Define.PUK_BASE[index];
-        if (num2 >= 0)
+        int firstKit = 5 * index;
+        int rankIndex = statusLVs[index] - 1;
+        int value = Define.PUK_BASE[index];
+        if (rankIndex >= 0)
         {
-            num3 += shops[num + num2].item.enchant1.value;
+            value += shops[firstKit + rankIndex].item.enchant1.value;
         }
-        return num3;
+        return value;
     }
 
     /* LV状況の更新 */
@@ -840,17 +821,16 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig
     void AddDepthMeter(bool isSideMove, bool isDrop)
     {
         depthMeter += (!isDrop) ? ((!isSideMove) ? 10 : 5) : 0;
-        int num = Define.METER_MAX_E;
-        if (depthMeter > num)
+        if (depthMeter > Define.METER_MAX_E)
         {
-            depthMeter = num;
+            depthMeter = Define.METER_MAX_E;
         }
     }
 
     /* ゲージの整数を取得 */
     int GetDepthINT()
     {
-        return Mathf.FloorToInt((float)(depthMeter / 10));
+        return Mathf.FloorToInt(depthMeter / 10);
     }
 
     /* ゲージの小数点を取得 */
@@ -889,8 +869,8 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig
         num *= ((!usesSpecialRock) ? 1 : Define.BURST_BONUS);
         if (onetimeItems[OnetimeItem.YARIKURI].IsSelected() && num > 0)
         {
-            int num2 = (num * 10 + num) / 10;
-            num = ((num2 != num) ? num2 : (num2 + 1));
+            int raised = (num * 10 + num) / 10;
+            num = ((raised != num) ? raised : (raised + 1));
         }
         if (num > 0)
         {
@@ -955,8 +935,8 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig
     {
         bool isDown = mode == 1;
         GameObject messageObject = UpMessage.Instantiate(gameViews[category], 310, true);
-        UpMessage message = messageObject.GetComponentInChildren<UpMessage>();
-        message.SetNum(num, isDown, isBonus, color);
+        UpMessage upMessage = messageObject.GetComponentInChildren<UpMessage>();
+        upMessage.SetNum(num, isDown, isBonus, color);
     }
 
     void DrawUpMessageCharge(int num)
