@@ -267,19 +267,19 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 		return 0;
 	}
 
-	private int GetStarCount(int missionNo) {
+	private int GetStarCount(int mission) {
 		// Converts a mission index to the index of its first stage, e.g. mission 2 with
 		// STAGE_COUNT 10 reads stage 20.
-		return storageM.GetStarCount(missionNo * Define.STAGE_COUNT);
+		return storageM.GetStarCount(mission * Define.STAGE_COUNT);
 	}
 	
-	private IEnumerator UnlockGate(int missionNo) {
+	private IEnumerator UnlockGate(int gate) {
 		manageSound.PlayEquipOFF();
 		
-		yield return StartCoroutine(stagecellLists[missionNo].UnlockGate());
+		yield return StartCoroutine(stagecellLists[gate].UnlockGate());
 		
 		if (!Define.DEBUG_NOTSAVE_UNLOCK) {
-			storage.SaveUnlockGate(missionNo);
+			storage.SaveUnlockGate(gate);
 		}
 
 		UpdateGateNum();
@@ -380,8 +380,7 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 	}
 
 	private Coroutine ShowPopupLoading(float delay = 0f) {
-		Coroutine co = StartCoroutine(CoShowPopupLoading(delay));
-		return co;
+		return StartCoroutine(CoShowPopupLoading(delay));
     }
 
     private IEnumerator CoShowPopupLoading(float delay = 0f) {
@@ -394,8 +393,7 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 	}
 
 	private Coroutine HidePopupLoading(Coroutine show_coroutine = null) {
-		Coroutine co = StartCoroutine(CoHidePopupLoading(show_coroutine));
-		return co;
+		return StartCoroutine(CoHidePopupLoading(show_coroutine));
     }
 
     private IEnumerator CoHidePopupLoading(Coroutine show_coroutine = null) {
@@ -871,10 +869,10 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 					long value = characters[i].value;
 					// Progress is a percentage of the target. At 50% or more the character becomes
 					// a candidate for a "next unlock" hint, e.g. 60 of 100 gives 60.
-					long per = (long) current * 100 / value;
+					long per = current * 100 / value;
 					if (per >= 50) {
-						int[] lcn = new int[] {i, (int)current, (int)value};
-						nextunlockcharacters.Add(lcn);
+						int[] hint = new int[] {i, (int)current, (int)value};
+						nextunlockcharacters.Add(hint);
 					}
 				}
 			}
@@ -929,10 +927,10 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 			Debug.Log("rand = "+rand+" / randoffset = "+randoffset);
 			if (rand == 0) {
 				rand = Utility.Random0ToN(nextunlockcharacters.Count-1);
-				int[] pn = nextunlockcharacters[rand];
-				id = pn[0];
-				prev = pn[1];
-				max = pn[2];
+				int[] hint = nextunlockcharacters[rand];
+				id = hint[0];
+				prev = hint[1];
+				max = hint[2];
 				
 				randoffset = 1;
 				
