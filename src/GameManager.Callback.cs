@@ -285,7 +285,6 @@ public partial class GameManager
 	private void SetScoreBoardNum(int i)
 	{
 		var isModeNormal = IsGameModeNormal();
-		int dist = gaugeMission.max - gaugeMission.count;
 		int depthINT = GetDepthINT();
 		int depthDEC = GetDepthDEC();
 		long score = GetFinalScore();
@@ -343,7 +342,7 @@ public partial class GameManager
 
 		// Row 5 holds the page arrows; column 1 is hidden on the first page and column 2 on the
 		// last.
-		int buttonIndex = 5;
+		int buttonIndex = (int)Consts.ButtonCategory.OPTION_PAGE;
         ButtonObject(buttonIndex, 1).SetActive(!manageOptions.IsFirstPage());
         ButtonObject(buttonIndex, 2).SetActive(!manageOptions.IsLastPage());
     }
