@@ -240,7 +240,7 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 		cutlines[2].SetRecord(endlessbest);
 	}
 	
-	private int IsUnlockGate(int value) {
+	private int GetGateLockReason(int value) {
 
 		if (value == 0) {
 			return 0;
@@ -308,7 +308,7 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 	}
 	
 	/// <summary>
-	/// The type argument takes the values returned by IsUnlockGate: -1 for too few stars, above 0
+	/// The type argument takes the values returned by GetGateLockReason: -1 for too few stars, above 0
 	/// for missions not reached yet.
 	/// </summary>
 	private void ShowGateDialog(int id, int type) {

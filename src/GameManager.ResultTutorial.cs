@@ -470,7 +470,7 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig
             // = 20 checks gate 2.
             int id = next / Define.STAGE_COUNT;
             if (next % Define.STAGE_COUNT == 0) {
-                unlock = IsUnlockGate(id);
+                unlock = GetGateLockReason(id);
                 if (unlock == 0) {
                     if (storage.LoadUnlockGate(id)) {
                         // -99 marks a gate that was already unlocked. Like 0, it goes straight to

@@ -425,9 +425,9 @@ public partial class GameManager : MonoBehaviour, IButtonConfig, IEventConfig {
 				}
 			} else {
 				if (stagecellLists[i].isGateSelected()) {
-					// A locked gate is opened right away when IsUnlockGate returns 0. Any other
+					// A locked gate is opened right away when GetGateLockReason returns 0. Any other
 					// value is the reason passed to the gate dialog.
-					int reason = IsUnlockGate(i);
+					int reason = GetGateLockReason(i);
 					if (reason == 0) {
 						StartCoroutine(UnlockGate(i));
 					} else {
